@@ -1,0 +1,9 @@
+namespace DormeVel.DB
+{
+    public class Colision
+    {
+        public Colision()
+        {
+        }
+    }
+}

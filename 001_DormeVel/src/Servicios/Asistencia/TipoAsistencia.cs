@@ -1,0 +1,15 @@
+namespace DormeVel.Servicios.Asistencia
+{
+    /// <summary>
+    /// Implicit values from 0 follow the declared order, so keep it stable.
+    /// </summary>
+    public enum TipoAsistencia
+    {
+        GRUA,
+        PASO_CORRIENTE,
+        LLANTAS,
+        GASOLINA,
+        LLAVES,
+        COLISION
+    }
+}

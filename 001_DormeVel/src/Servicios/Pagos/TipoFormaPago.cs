@@ -1,0 +1,11 @@
+namespace DormeVel.Servicios.Pagos
+{
+    /// <summary>
+    /// Implicit values from 0 follow the declared order, so keep it stable.
+    /// </summary>
+    public enum TipoFormaPago
+    {
+        CONTADO,
+        MSI
+    }
+}

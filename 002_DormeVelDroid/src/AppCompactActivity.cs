@@ -1,0 +1,11 @@
+using Android.App;
+
+namespace DormeVel.Droid
+{
+    /// <summary>
+    /// An empty class with no members.
+    /// </summary>
+    class AppCompactActivity
+    {
+    }
+}
