@@ -10,7 +10,7 @@ namespace DormeVel
         {
             get
             {
-                return "https://www.insurer-pe.example:8203/agentes/dormevel-api-pe/rest/";
+                return System.Environment.GetEnvironmentVariable("DORMEVEL_REST_URL") ?? "https://www.insurer-pe.example:8203/agentes/dormevel-api-pe/rest/";
             }
         }
 
@@ -47,7 +47,7 @@ namespace DormeVel
         {
             get
             {
-                return "https://www.insurer-pe.example:8203/agentes/dormevel-api-pe/rest/";
+                return System.Environment.GetEnvironmentVariable("DORMEVEL_REST_URL") ?? "https://www.insurer-pe.example:8203/agentes/dormevel-api-pe/rest/";
             }
         }
 

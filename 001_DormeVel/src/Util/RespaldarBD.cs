@@ -6,6 +6,7 @@ using DormeVel.Modelo.Configuracion;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using PolizaConf = DormeVel.Servicios.Configuracion.PolizaConf;
 
 namespace DormeVel.Util
 {

@@ -224,7 +224,7 @@ namespace DormeVel.Servicios.Configuracion
 		/// async void: the caller cannot await it and errors from the request are not returned to
 		/// the caller.
 		/// </summary>
-		public async void insertarAceptacionTerminosCondiciones()
+		public async Task insertarAceptacionTerminosCondiciones()
 		{
 			DB.Entities.RegistroDispositivo rd = configuracion.obtenerDispositivo ();
 			DB.Entities.Telefono telefono = configuracion.obtenerTelefono ();

@@ -18,6 +18,6 @@ namespace DormeVel.Servicios.Configuracion
         Task<bool> actualizacionTokenPolizas(string token, string uid);
         Task<VerificacionVersion> verificacionVersion(int version, TipoDispositivoEnum tipoDispositivo);
         Task<bool> obtenerAceptacionTerminosCondiciones();
-        void insertarAceptacionTerminosCondiciones();
+        Task insertarAceptacionTerminosCondiciones();
     }
 }

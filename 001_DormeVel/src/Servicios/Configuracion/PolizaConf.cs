@@ -15,6 +15,7 @@ using DormeVel.ResX;
 using DormeVel.Servicios.Informacion;
 using DormeVel.DB.Entities;
 using Plugin.Connectivity;
+using PolizaDetalle = DormeVel.Servicios.Informacion.PolizaDetalle;
 
 namespace DormeVel.Servicios.Configuracion
 {

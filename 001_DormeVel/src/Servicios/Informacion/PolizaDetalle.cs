@@ -149,6 +149,11 @@ namespace DormeVel.Servicios.Informacion
             return recibos;
         }
 
+        public Task<List<Recibos>> consultaRecibos(string poliza, string inciso)
+        {
+            return Task.Run(() => obtenerRecibos(poliza, inciso));
+        }
+
         /// <summary>
         /// Code "2" means no claims and is turned into a localized message; unknown codes return
         /// null.

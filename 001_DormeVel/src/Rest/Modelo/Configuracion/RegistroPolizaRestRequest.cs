@@ -1,4 +1,3 @@
-using DormeVel.Servicios.Configuracion.Dispositivo;
 
 namespace DormeVel.Rest.Modelo.Configuracion
 {
