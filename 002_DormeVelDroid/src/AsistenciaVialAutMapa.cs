@@ -499,9 +499,9 @@ namespace DormeVel.Droid
             }
         }
 
-        const string strAutoCompleteGoogleApi = "https://maps.googleapis.com/maps/api/place/autocomplete/json?input=";
+        static readonly string strAutoCompleteGoogleApi = (System.Environment.GetEnvironmentVariable("DORMEVEL_MAPS_URL") ?? "https://maps.googleapis.com") + "/maps/api/place/autocomplete/json?input=";
         const string strGoogleApiKey = "YOUR_GOOGLE_MAPS_API_KEY";
-        const string strGeoCodingUrl = "https://maps.googleapis.com/maps/api/geocode/json";
+        static readonly string strGeoCodingUrl = (System.Environment.GetEnvironmentVariable("DORMEVEL_MAPS_URL") ?? "https://maps.googleapis.com") + "/maps/api/geocode/json";
         ArrayAdapter adapter;
         GoogleMapPlaceClass objMapClass;
         GeoCodeJSONClass objGeoCodeJSONClass;

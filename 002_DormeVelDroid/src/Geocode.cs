@@ -13,7 +13,7 @@ namespace DormeVel.Droid
     public class Geocode
     {
         const string strGoogleApiKey = "YOUR_GOOGLE_API_KEY";
-        const string strGeoCodingUrl = "https://maps.googleapis.com/maps/api/geocode/json";
+        static readonly string strGeoCodingUrl = (System.Environment.GetEnvironmentVariable("DORMEVEL_MAPS_URL") ?? "https://maps.googleapis.com") + "/maps/api/geocode/json";
         /// <summary>
         /// The builder is created once per instance and appended to on every call. A second
         /// Direccion call on the same instance therefore appends a second query string to the
