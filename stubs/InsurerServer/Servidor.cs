@@ -157,7 +157,6 @@ namespace InsurerServer
             lock (candado)
             {
                 string clave = S(b, "uuid") + "|" + S(p, "poliza") + "|" + S(p, "inciso");
-                if (registros.ContainsKey(clave)) return R("0", "La póliza ya está registrada en este dispositivo.");
                 registros[clave] = S(b, "token");
                 return R("1", "Póliza registrada.", S(p, "poliza"));
             }
@@ -183,8 +182,7 @@ namespace InsurerServer
             if (!Regex.IsMatch(telefono, "^[0-9]{9}$")) return R("0", "El teléfono debe tener 9 dígitos.");
             lock (candado)
             {
-                if (actualiza != telefonos.ContainsKey(uuid))
-                    return R("0", actualiza ? "No hay un teléfono registrado para este dispositivo." : "Ya hay un teléfono registrado para este dispositivo.");
+                if (actualiza && !telefonos.ContainsKey(uuid)) return R("0", "No hay un teléfono registrado para este dispositivo.");
                 EnviaToken(uuid, telefono, false);
                 return R("1", "Se envió un código de confirmación por SMS.", telefono);
             }
@@ -513,7 +511,7 @@ namespace InsurerServer
                 };
                 foreach (var anterior in reportes.Where(r => S(r, "poliza") == S(p, "poliza") && S(r, "inciso") == S(p, "inciso"))) anterior["abierto"] = false;
                 reportes.Add(reporte);
-                posicionAjustador[S(aj, "clave")] = (lat + 0.0191, lon + 0.0191 / Math.Cos(lat * Math.PI / 180));
+                posicionAjustador[S(aj, "clave")] = (lat + 0.019, lon + 0.019 / Math.Cos(lat * Math.PI / 180));
                 return reporte;
             }
         }
@@ -549,7 +547,7 @@ namespace InsurerServer
             if (!Coordenada(latitud, out double lat) || !Coordenada(longitud, out double lon)) return R("0", "La ubicación no es válida.");
             lock (candado)
             {
-                if (!posicionAjustador.TryGetValue(clave, out var pos)) pos = (lat + 0.0191, lon + 0.0191 / Math.Cos(lat * Math.PI / 180));
+                if (!posicionAjustador.TryGetValue(clave, out var pos)) pos = (lat + 0.019, lon + 0.019 / Math.Cos(lat * Math.PI / 180));
                 double d = Distancia(lat, lon, pos.lat, pos.lon);
                 double f = d < 1 ? 1 : Math.Min(1, Math.Max(0.4, 400 / d));
                 pos = (pos.lat + (lat - pos.lat) * f, pos.lon + (lon - pos.lon) * f);
@@ -582,7 +580,7 @@ namespace InsurerServer
         public IResult Lugares(string posicion, string radio, string tipo)
         {
             var partes = posicion.Split(',', ';');
-            if (partes.Length != 2 || !Coordenada(partes[0], out double lat) || !Coordenada(partes[1], out double lon) || !double.TryParse(radio, out double metros))
+            if (partes.Length != 2 || !Coordenada(partes[0], out double lat) || !Coordenada(partes[1], out double lon) || !Coordenada(radio, out double metros))
                 return R("0", "La posición no es válida.");
             var lista = Arr(datos["lugares"])
                 .Where(l => string.IsNullOrEmpty(tipo) || S(l, "tipo") == tipo)
