@@ -48,6 +48,7 @@ namespace DormeVel.Servicios.Configuracion
 						if (await actualizacionTokenPolizas (dispositivo.Token,dispositivo.Uuid) == true) 
 						{
 							DB.Entities.RegistroDispositivo d = new DB.Entities.RegistroDispositivo (dispositivo.Uuid, dispositivo.Token, 1);
+							configuracion.eliminar_dispositivo ();
 							configuracion.agregar_dispositivo (d);
 						}
 					} 
