@@ -351,11 +351,11 @@ namespace InsurerServer
             anio += anio < 100 ? 2000 : 0;
             if (anio < DateTime.Now.Year || anio == DateTime.Now.Year && mes < DateTime.Now.Month) return "La tarjeta está vencida.";
             if (!Regex.IsMatch(S(b, "ccv"), numero.StartsWith("34") || numero.StartsWith("37") ? "^[0-9]{4}$" : "^[0-9]{3}$")) return "El código de seguridad no es válido.";
-            if (S(b, "tipoPago") == "MSI" && (!conMSI || !Arr2(datos["mesesSinIntereses"]).Contains(S(b, "vMSI")))) return "Los meses sin intereses elegidos no están disponibles.";
+            if (S(b, "tipoPago") == "MSI" && (!conMSI || !Textos(datos["mesesSinIntereses"]).Contains(S(b, "vMSI")))) return "Los meses sin intereses elegidos no están disponibles.";
             return null;
         }
 
-        static IEnumerable<string> Arr2(JsonNode n) => n.AsArray().Select(x => x.ToString());
+        static IEnumerable<string> Textos(JsonNode n) => n.AsArray().Select(x => x.ToString());
 
         JsonObject Cobro(JsonObject b, string importe)
         {
