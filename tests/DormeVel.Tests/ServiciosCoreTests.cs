@@ -72,9 +72,9 @@ namespace DormeVel.Tests
             await app.insertarAceptacionTerminosCondiciones();
             Assert.True(await app.obtenerAceptacionTerminosCondiciones());
 
-            var version = await app.verificacionVersion(112, TipoDispositivoEnum.ANDROID);
-            Assert.Equal((113, RecursosApp.VerificacionVersionMjeNoForzoso), (version.version, version.mensaje));
-            Assert.Null(await app.verificacionVersion(113, TipoDispositivoEnum.ANDROID));
+            var version = await app.verificacionVersion(111, TipoDispositivoEnum.ANDROID);
+            Assert.Equal((112, RecursosApp.VerificacionVersionMjeForzoso), (version.version, version.mensaje));
+            Assert.Null(await app.verificacionVersion(112, TipoDispositivoEnum.ANDROID));
         }
 
         [Fact]
