@@ -11,7 +11,7 @@ namespace Plugin.Connectivity
         public static Connectivity Current { get; } = new Connectivity();
     }
 
-    public class Connectivity
+    public class Connectivity : Abstractions.IConnectivity
     {
         public bool IsConnected
         {
@@ -22,5 +22,13 @@ namespace Plugin.Connectivity
                         || (i.NetworkInterfaceType == NetworkInterfaceType.Loopback && i.OperationalStatus != OperationalStatus.Down));
             }
         }
+    }
+}
+
+namespace Plugin.Connectivity.Abstractions
+{
+    public interface IConnectivity
+    {
+        bool IsConnected { get; }
     }
 }

@@ -1,0 +1,56 @@
+// Stands in for Android.Webkit of Mono.Android: a web view keeps the page it was asked to load,
+// its settings, clients and script interfaces; the device shows the page.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Views;
+
+namespace Android.Webkit
+{
+    public enum CacheModes { Default = -1, NoCache = 2 }
+
+    public interface IValueCallback
+    {
+        void OnReceiveValue(Java.Lang.Object value);
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class JavascriptInterfaceAttribute : Attribute { }
+
+    public class WebChromeClient : Java.Lang.Object
+    {
+        public virtual void OnProgressChanged(WebView view, int newProgress) { }
+    }
+
+    public class WebViewClient : Java.Lang.Object { }
+
+    public class WebSettings : Java.Lang.Object
+    {
+        public CacheModes CacheMode { get; set; } = CacheModes.Default;
+        public bool DomStorageEnabled { get; set; }
+        public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
+        public bool JavaScriptEnabled { get; set; }
+        public bool LoadWithOverviewMode { get; set; }
+        public bool LoadsImagesAutomatically { get; set; } = true;
+    }
+
+    public class WebView : ViewGroup
+    {
+        readonly Dictionary<string, Java.Lang.Object> interfaces = new Dictionary<string, Java.Lang.Object>();
+
+        public WebView(Context context) : base(context) { }
+
+        public string Url { get; private set; }
+        public bool IsDestroyed { get; private set; }
+        public virtual WebSettings Settings { get; } = new WebSettings();
+        public WebChromeClient ChromeClient { get; private set; }
+        public WebViewClient Client { get; private set; }
+        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces { get { return interfaces; } }
+
+        public virtual void LoadUrl(string url) { Url = url; }
+        public virtual void SetWebChromeClient(WebChromeClient client) { ChromeClient = client; }
+        public virtual void SetWebViewClient(WebViewClient client) { Client = client; }
+        public virtual void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { interfaces[interfaceName] = obj; }
+        public virtual void Destroy() { IsDestroyed = true; }
+    }
+}
