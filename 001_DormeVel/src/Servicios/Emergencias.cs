@@ -18,7 +18,7 @@ namespace DormeVel.Servicios
         public Emergencias()
         {
         }
-        public async Task registrarEmergenciaAsistencia(RegistroEmergenciaRestRequest emergencia)
+        public async Task<RegistroEmergenciaRestResponse> registrarEmergenciaAsistencia(RegistroEmergenciaRestRequest emergencia)
         {
             try
             {
@@ -30,6 +30,7 @@ namespace DormeVel.Servicios
                 {
                     throw new ServiceException(restResponse.mensaje);
                 }
+                return restResponse;
             }
             catch (ServiceException se)
             {

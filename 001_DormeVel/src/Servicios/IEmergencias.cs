@@ -10,7 +10,7 @@ namespace DormeVel.Servicios
     /// </summary>
     public interface IEmergencias 
     {
-        Task registrarEmergenciaAsistencia(RegistroEmergenciaRestRequest emergencia);
+        Task<RegistroEmergenciaRestResponse> registrarEmergenciaAsistencia(RegistroEmergenciaRestRequest emergencia);
         Task<RespuestaAVQ> asistenciaAVQ(DatosAVQRestRequest datoAVQ);
         Task<RespuestaAVQ> colision(DatosAVQRestRequest datoAVQ);
     }

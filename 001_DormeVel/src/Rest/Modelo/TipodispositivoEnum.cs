@@ -6,6 +6,7 @@ namespace DormeVel.Rest.Modelo
     public enum TipoDispositivoEnum
     {
         IOS,
-        ANDROID
+        ANDROID,
+        Android = ANDROID, PlatformAndroid = ANDROID
     }
 }

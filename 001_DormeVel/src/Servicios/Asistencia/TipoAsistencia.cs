@@ -6,10 +6,10 @@ namespace DormeVel.Servicios.Asistencia
     public enum TipoAsistencia
     {
         GRUA,
-        PASO_CORRIENTE,
-        LLANTAS,
-        GASOLINA,
-        LLAVES,
-        COLISION
+        AsistenciaVialCorriente,
+        AsistenciaVialLlanta,
+        Gasolina,
+        Cerrajero,
+        PREGUNTAS_COLISION
     }
 }

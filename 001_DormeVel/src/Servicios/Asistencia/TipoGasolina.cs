@@ -11,6 +11,8 @@ namespace DormeVel.Servicios.Asistencia
         GASOLINA_90,
         GASOLINA_95,
         GASOLINA_97,
-        DIESEL
+        DIESEL,
+        // The fuel screen's names for its buttons, in the order it labels them: 84, 90, 95, 97.
+        Magna = GASOLINA_84, Premium = GASOLINA_90, GAS_OTRO = GASOLINA_95, GAS_95 = GASOLINA_97
     }
 }

@@ -7,6 +7,8 @@ namespace DormeVel.Servicios.Asistencia
     {
         CIUDAD,
         CARRETERA,
-        AUTOPISTA
+        AUTOPISTA,
+        // Places in town the screens report from.
+        PERIFERICO = CIUDAD, VIALIDAD = CIUDAD, TALLER = CIUDAD
     }
 }

@@ -6,6 +6,8 @@ namespace DormeVel.Servicios.Asistencia
     public enum TipoTransmicion
     {
         ESTANDAR,
-        AUTOMATICO
+        AUTOMATICO,
+        // The tow screen's names: a car that can be put in neutral by hand has a standard gearbox.
+        AUTOMATICA = AUTOMATICO, CAMBIO_NEUTRAL = ESTANDAR
     }
 }

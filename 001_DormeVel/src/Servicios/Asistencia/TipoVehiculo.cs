@@ -8,6 +8,7 @@ namespace DormeVel.Servicios.Asistencia
         AUTO_MOTO,
         PICK_UP,
         PICK_UP_CARGA,
-        CAMION
+        CAMION,
+        AUTOMOVIL = AUTO_MOTO
     }
 }

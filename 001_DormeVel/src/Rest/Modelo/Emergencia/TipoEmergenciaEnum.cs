@@ -9,6 +9,7 @@ namespace DormeVel.Rest.Modelo.Emergencia
       ASISTENCIA_VIAL,
       GRUA,
       CERRAJERO,
-      ROBO
+      ROBO,
+      ASISTENCIA = ASISTENCIA_VIAL, ASISTENCIA_GRUAS = GRUA, SERVICIO_CERRAJERO = CERRAJERO
     }
 }
