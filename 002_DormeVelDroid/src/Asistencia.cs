@@ -20,7 +20,6 @@ using Android.Gms.Maps.Model;
 using System.Threading.Tasks;
 using AndroidX.Fragment.App;
 using DormeVel.DB.Entities;
-using DormeVel.Droid.Interfaces;
 using DormeVel.Exceptions;
 
 // Se usa en Interfaz asistencia.axml (asistencia gruas y cerrajero)

@@ -24,16 +24,14 @@ using Google.Android.Material.Tabs;
 
 using Newtonsoft.Json;
 using DormeVel.Droid.Utils;
-using DormeVel.Interfaces;
 using DormeVel.Rest;
-using DormeVel.Utils;
-using DormeVel.Utils.Droid;
 
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Android.Gms.Location;
 using AndroidX.AppCompat.Widget;
 using Android.Runtime;
+using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;
 
 namespace DormeVel.Droid
 {

@@ -16,12 +16,8 @@ using AndroidX.ViewPager.Widget;
 
 using Newtonsoft.Json;
 using DormeVel.Droid.Utils;
-using DormeVel.Interfaces;
 using DormeVel.Rest;
 using DormeVel.Rest.Modelo.Asistencia;
-using DormeVel.Utils;
-using DormeVel.Utils.Droid;
-using DormeVel.Droid.Fragments;
 using DormeVel.Rest.Modelo.Poliza;
 using Android.Locations;
 

@@ -12,7 +12,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.AppCompat.App;
 using static Android.Widget.CompoundButton;
 using Newtonsoft.Json;
-using DormeVel.DB.Conf;
 using DormeVel.DB.Entities;
 using DormeVel.Exceptions;
 using DormeVel.Modelo.Configuracion;

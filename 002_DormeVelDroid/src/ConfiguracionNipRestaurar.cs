@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DormeVel.AdminDependences;
 using DormeVel.Exceptions;
 using DormeVel.DB.Entities;
-using DormeVel.Interfaces;
 using DormeVel.Servicios.Configuracion;
 using DormeVel.ResX;
 

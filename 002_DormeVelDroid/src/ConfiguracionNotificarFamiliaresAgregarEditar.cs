@@ -9,7 +9,6 @@ using Android.Widget;
 using Android.Graphics;
 using DormeVel.DB.Entities;
 using DormeVel.Exceptions;
-using DormeVel.Interfaces;
 using DormeVel.Servicios.Configuracion;
 using DormeVel.ResX;
 using AlertDialog = Android.App.AlertDialog;

@@ -10,13 +10,11 @@ using Android.Views;
 using Android.Widget;
 using DormeVel.DB.Entities;
 using DormeVel.Exceptions;
-using DormeVel.Interfaces;
 using DormeVel.Servicios.Configuracion;
 using DormeVel.ResX;
 
 using Newtonsoft.Json;
 using AlertDialog = Android.App.AlertDialog;
-using DormeVel.AdminDependences;
 
 namespace DormeVel.Droid
 {

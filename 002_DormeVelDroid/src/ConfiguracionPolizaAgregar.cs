@@ -20,6 +20,7 @@ using DormeVel.Rest.Modelo;
 using DormeVel.Exceptions;
 using DormeVel.Modelo.Configuracion;
 using DormeVel.Servicios.Configuracion;
+using Result = ZXing.Result;
 
 namespace DormeVel.Droid
 {

@@ -11,12 +11,10 @@ using Android.OS;
 using Android.Graphics;
 using DormeVel.Servicios.Configuracion;
 using DormeVel.DB.Entities;
-using DormeVel.Interfaces;
 using DormeVel.Exceptions;
 using DormeVel.ResX;
 
 using AlertDialog = Android.App.AlertDialog;
-using DormeVel.AdminDependences;
 
 namespace DormeVel.Droid
 {

@@ -10,13 +10,11 @@ using Android.Widget;
 using Android.OS;
 using DormeVel.Servicios.Configuracion;
 using DormeVel.DB.Entities;
-using DormeVel.Interfaces;
 using DormeVel.Exceptions;
 using DormeVel.ResX;
 using Android.Graphics;
 
 using AlertDialog = Android.App.AlertDialog;
-using DormeVel.AdminDependences;
 
 namespace DormeVel.Droid
 {

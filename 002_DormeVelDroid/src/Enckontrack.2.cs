@@ -273,7 +273,7 @@ namespace DormeVel.Droid
                 rre.uuid = uuid;
 
                 //Enviamos el reporte
-                DormeVel.Rest.Modelo.Emergencia.EmergenciaRestResponse resp = await serEmergencia.registrarEmergenciaAsistencia(rre);
+                DormeVel.Rest.Modelo.Emergencia.RegistroEmergenciaRestResponse resp = await serEmergencia.registrarEmergenciaAsistencia(rre);
                 await progress.Dismiss();
                 new Alert().Aviso(ResX.RecursosApp.MensajeReporteEnviado, this).Show();
 

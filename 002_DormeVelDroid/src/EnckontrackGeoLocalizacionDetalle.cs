@@ -10,18 +10,15 @@ using Android.Graphics.Drawables;
 using Newtonsoft.Json;
 using DormeVel.Rest.Modelo.Informacion;
 using DormeVel.Droid;
-using DormeVel.Droid.ViewModels.Poliza;
 using DormeVel.Exceptions;
 using Android.Content.PM;
 using Android.Net;
 
 using ZXing;
 using Android.Views;
-using DormeVel.Renta;
 using DormeVel.ResX;
 using Android.Locations;
 using DormeVel.Droid.Utils;
-using DormeVel.Droid.ViewModels.Ubicacion;
 using DormeVel.Modelo.Validacion;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;

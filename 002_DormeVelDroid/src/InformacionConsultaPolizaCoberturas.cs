@@ -11,16 +11,12 @@ using Android.Widget;
 using ZXing.Mobile;
 using DormeVel.DB.Entities;
 using Newtonsoft.Json;
-using DormeVel.Keys;
 using DormeVel.Modelo;
 using Android.Telephony;
-using DormeVel.Logic;
 using Android.Graphics;
-using DormeVel.Rest.Modelo.Usuario;
 using DormeVel.Rest.Modelo;
 using static Android.Widget.AdapterView;
 using static Android.Views.View;
-using DormeVel.Rest.Modelo.Renovacion;
 using DormeVel.Modelo.Configuracion;
 using DormeVel.ResX;
 

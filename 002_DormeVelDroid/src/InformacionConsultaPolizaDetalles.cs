@@ -20,6 +20,7 @@ using DormeVel.Modelo.Configuracion;
 using DormeVel.Exceptions;
 using DormeVel.ResX;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using PolizaDetalle = DormeVel.Servicios.Informacion.PolizaDetalle;
 
 namespace DormeVel.Droid
 {

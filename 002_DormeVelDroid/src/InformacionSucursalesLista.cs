@@ -11,14 +11,12 @@ using Android.Graphics.Drawables;
 using Newtonsoft.Json;
 using DormeVel.Rest.Modelo.Informacion;
 using DormeVel.Droid;
-using DormeVel.Droid.ViewModels.Poliza;
 using DormeVel.Exceptions;
 using Android.Content.PM;
 using Android.Net;
 
 using ZXing;
 using Android.Views;
-using DormeVel.Renta;
 using DormeVel.ResX;
 using Android.Locations;
 using AndroidX.AppCompat.App;

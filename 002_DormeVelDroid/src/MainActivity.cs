@@ -28,14 +28,9 @@ using Android.Content.PM;
 using Android.Provider;
 using Android.Database.Sqlite;
 using DormeVel.Droid.Controllers;
-using DormeVel.Rest.Modelo.Login;
-using DormeVel.Servicios.Login;
-using DormeVel.Servicios.Tipos;
 using DormeVel.Servicios.Informacion;
 using DormeVel.Rest.Modelo.Ajustador;
 using DormeVel.Modelo.Configuracion;
-using DormeVel.Modelo.Login;
-using DormeVel.Droid.Bases;
 using System.Threading;
 using System.Globalization;
 using DormeVel.Servicios.Configuracion;
@@ -43,11 +38,9 @@ using ZXing.Mobile;
 using ZXing;
 using Android.Gms.Maps.Model;
 using Android.Gms.Maps;
-using DormeVel.Rest.Modelo.Tipos;
 using DormeVel.Rest.Modelo.Poliza;
 using DormeVel.Droid.Utils;
 using Android.Gms.Common.Apis;
-using DormeVel.Droid.ControlesUsuario;
 using DormeVel.Exceptions;
 using Google.Android.Material.Snackbar;
 using DormeVel.ResX;
@@ -56,9 +49,9 @@ using static Android.Views.View;
 using Plugin.Connectivity.Abstractions;
 using Java.Util;
 using static Google.Android.Material.Navigation.NavigationView;
-using DormeVel.Binding.Controllers;
 using AndroidX.Core.Content;
 using AndroidX.Core.App;
+using PolizaDetalle = DormeVel.Servicios.Informacion.PolizaDetalle;
 
 namespace DormeVel.Droid
 {
@@ -105,6 +98,8 @@ namespace DormeVel.Droid
 
         public static string ACTION_RELOAD = "reload_deducibles";
         public static string ACTION_PUSH = "numReporte";
+        // The running main activity, for the screens it hosts.
+        public static Context Context { get; private set; }
 
         /// <summary>
         /// Both timestamps start one interval in the past, so the very first adjuster and report
@@ -157,6 +152,7 @@ namespace DormeVel.Droid
         /// </summary>
         protected override void OnCreate(Bundle savedInstanceState)
 		{
+            Context = this;
             MainActions = new MainActivityActions(this);
             validaciones = new Validaciones(this);
             prefManager = new PrefManager(this);
@@ -212,7 +208,7 @@ namespace DormeVel.Droid
 
             if (MainActions.IsPlayServicesAvailable())
             {
-                Intent intent = new Intent(this, typeof(Utils.RegistrationIntentService));
+                Intent intent = new Intent(this, typeof(RegistrationIntentService));
                 StartService(intent);
             }
 

@@ -16,7 +16,6 @@ using Google.Android.Material.FloatingActionButton;
 using Google.Android.Material.Tabs;
 using Google.Android.Material.BottomNavigation;
 using Plugin.Connectivity;
-using DormeVel.Droid.Adapter;
 using DormeVel.DB.Entities;
 using DormeVel.Exceptions;
 using DormeVel.Modelo.Validacion;
@@ -37,6 +36,8 @@ using Android.Content.PM;
 using Newtonsoft.Json;
 using DormeVel.Droid.Utils;
 using Android.Locations;
+using PolizaDetalle = DormeVel.Servicios.Informacion.PolizaDetalle;
+using PolizaConf = DormeVel.Servicios.Configuracion.PolizaConf;
 
 namespace DormeVel.Droid
 {
@@ -229,7 +230,7 @@ namespace DormeVel.Droid
         {
             prefManager = new PrefManager(appCompatActivity);
 
-            ICatalogos servicioActualizarBd = new global::DormeVel.Droid.Catalogos(absolutePath);
+            ICatalogos servicioActualizarBd = new global::DormeVel.Catalogos(absolutePath);
 
             if (prefManager.getCatalogosCargados())
             {
@@ -276,7 +277,7 @@ namespace DormeVel.Droid
         /// </summary>
         private void copiaNuevaDB()
         {
-            ICatalogos servicioActualizarBd = new global::DormeVel.Droid.Catalogos(absolutePath);
+            ICatalogos servicioActualizarBd = new global::DormeVel.Catalogos(absolutePath);
             var assets = appCompatActivity.Assets;
 
             using (System.IO.BinaryReader br = new System.IO.BinaryReader(appCompatActivity.Assets.Open(dbName)))

@@ -8,7 +8,6 @@ using Android.Locations;
 using Android.Util;
 using Android.Views;
 using DormeVel.Modelo;
-using DormeVel.Rest.Modelo.Emergencia.Request.SeguimientoAjustador;
 using System;
 using System.Threading.Tasks;
 

@@ -90,7 +90,7 @@ namespace DormeVel.Droid
             {
                 tipoTarjeta = "MasterCard";
             }
-            else if (deducibleRequest.tipoTarjeta == TipoTarjetaPago.VISA.ToString())
+            else if (deducibleRequest.tipoTarjeta == TipoTarjetaPago.V.ToString())
             {
                 tipoTarjeta = "Visa";
             }

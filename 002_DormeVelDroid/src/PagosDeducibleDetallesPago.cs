@@ -13,7 +13,6 @@ using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using Newtonsoft.Json;
 using DormeVel.Rest.Modelo.PagoDeducible;
-using DormeVel.Servicios.Cambios.MenuInferior;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace DormeVel.Droid

@@ -18,7 +18,6 @@ using Android.Graphics.Drawables;
 using DormeVel.Rest.Modelo.PagoPoliza;
 using DormeVel.Exceptions;
 using Newtonsoft.Json;
-using DormeVel.Servicios.Cambios.MenuInferior;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace DormeVel.Droid

@@ -118,11 +118,11 @@ namespace DormeVel.Droid{
 
             // If no enum name matches, the label stays empty and only the masked digits are shown.
             String tipoTarjetaSelected = "";
-            if (datosPago.tipoTarjeta == TipoTarjetaPago.AmericanExpress.ToString()){
+            if (datosPago.tipoTarjeta == TipoTarjetaPago.AMEX.ToString()){
                 tipoTarjetaSelected = "America Express";
-            }else if (datosPago.tipoTarjeta == TipoTarjetaPago.MasterCard.ToString()){
+            }else if (datosPago.tipoTarjeta == TipoTarjetaPago.MC.ToString()){
                 tipoTarjetaSelected = "MasterCard";
-            }else if (datosPago.tipoTarjeta == TipoTarjetaPago.Visa.ToString()){
+            }else if (datosPago.tipoTarjeta == TipoTarjetaPago.V.ToString()){
                 tipoTarjetaSelected = "Visa";
             }
 

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.OS;
 using Android.Widget;
 using DormeVel.Modelo.Validacion;
-using DormeVel.Modelo.Configuracion.Instalation;
 using AndroidX.Core.Content;
 using Android.Provider;
 using AndroidX.Core.App;

@@ -119,6 +119,12 @@ namespace DormeVel.Droid
         private static string SEGUIR_AJUSTADOR_LONGITUDE = "seguir_ajustador_longitude";
         private static string CATALOGOS_CARGADOS = "catalogos_cargados";
         private static string IDIOMA = "idioma_elegido";
+
+        // Language codes kept under IDIOMA; 0 means none chosen yet.
+        public const int LANGUAGE_SPANISH = 1;
+        public const int LANGUAGE_ENGLISH = 2;
+        public const int LANGUAGE_JANPANESE = 3;
+        public const int LANGUAGE_KOREAN = 4;
     }
 
 }

@@ -10,13 +10,11 @@ using AndroidX.AppCompat.App;
 using AndroidX.Core.Content;
 using Java.Lang;
 using Newtonsoft.Json;
-using DormeVel.Audio;
 using DormeVel.Droid;
 using DormeVel.Modelo.Configuracion;
 using DormeVel.Modelo.Validacion;
 using DormeVel.ResX;
 using DormeVel.Servicios.Configuracion;
-using DormeVel.Servicios.ConsultasOV;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace DormeVel.Droid

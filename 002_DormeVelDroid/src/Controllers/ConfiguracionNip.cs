@@ -13,7 +13,6 @@ using AndroidX.AppCompat.App;
 using Android.Graphics;
 using Android.Content.Res;
 using ZXing.Mobile;
-using DormeVel.Modelo.Terminos;
 
 namespace DormeVel.Droid.Controllers
 {

@@ -7,11 +7,9 @@ using Android.Views;
 using Android.OS;
 using AndroidX.Fragment.App;
 
-using DormeVel.DB.Access;
 using DormeVel.DB.Entities;
 using DormeVel.Exceptions;
 using DormeVel.Modelo.Configuracion;
-using DormeVel.Modelo.Terminos;
 using Newtonsoft.Json;
 
 namespace DormeVel.Droid.Controllers

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 
 using DormeVel.Servicios.Configuracion;
-using DormeVel.DB.Access;
 using DormeVel.Modelo.Configuracion;
 using ZXing.Net.Mobile.Android;
 using System;
@@ -195,7 +194,7 @@ namespace DormeVel.Droid.Controllers
 			{
 				string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
 				TelefonoConf telefonoConf = new TelefonoConf(path);
-				TelefonoUsuario user = telefonoConf.obtener_telefono();
+				DB.Entities.Telefono user = telefonoConf.obtener_telefono();
 				// A number that is null or empty counts as no phone.
 				if (!string.IsNullOrEmpty(user.NoTelefono))
 				{

@@ -26,7 +26,6 @@ using DormeVel.Exceptions;
 using DormeVel.DB.Entities;
 using Java.Interop;
 using DormeVel.Rest.Modelo.Informacion;
-using DormeVel.DB.Servicios;
 using DormeVel.Servicios.Informacion;
 using DormeVel.ResX;
 using AndroidX.Core.Net;

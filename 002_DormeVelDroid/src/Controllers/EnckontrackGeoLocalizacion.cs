@@ -8,13 +8,11 @@ using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
 using DormeVel.Exceptions;
-using DormeVel.ExtendMethods;
 using DormeVel.Modelo.Configuracion;
 using DormeVel.ResX;
 using DormeVel.Rest.Modelo.Telvanex;
 using DormeVel.Servicios;
 using DormeVel.Servicios.Configuracion;
-using DormeVel.Servicios.Logeo;
 
 namespace DormeVel.Droid.Controllers
 {

@@ -5,7 +5,6 @@ using Android.Widget;
 using Android.Views;
 using Android.Content;
 using DormeVel.Modelo.Configuracion;
-using DormeVel.Servicios.Localization;
 using DormeVel.Servicios;
 using DormeVel.Rest.Modelo.Poliza;
 using DormeVel.Modelo.Validacion;
