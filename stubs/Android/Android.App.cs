@@ -42,11 +42,8 @@ namespace Android.App
         public virtual void OnLowMemory() { }
         public virtual bool OnCreateOptionsMenu(IMenu menu) { return true; }
         public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
-        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
-        {
-            if (keyCode == Keycode.Back) { OnBackPressed(); return true; }
-            return false;
-        }
+        // The back key is taken, and OnBackPressed follows when it is let go; other keys are not.
+        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) { return keyCode == Keycode.Back; }
         public virtual void OnBackPressed() { Finish(); }
         protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
