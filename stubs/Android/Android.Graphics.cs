@@ -88,8 +88,18 @@ namespace Android.Graphics
             return w > 0 && h > 0 ? new Bitmap(w, h) : null;
         }
 
-        // The app's drawables are blank placeholders with no size of their own.
-        public static Bitmap DecodeResource(Resources res, int id, Options opts) { return null; }
+        // The drawable's file, from the device; with InJustDecodeBounds only its size is told.
+        public static Bitmap DecodeResource(Resources res, int id, Options opts)
+        {
+            var data = new System.IO.MemoryStream();
+            using (System.IO.Stream s = Android.Runtime.Host.Current.OpenDrawable(id)) s.CopyTo(data);
+            Bitmap b = DecodeByteArray(data.GetBuffer(), 0, (int)data.Length);
+            if (opts == null) return b;
+            opts.OutWidth = b?.Width ?? -1;
+            opts.OutHeight = b?.Height ?? -1;
+            if (opts.InJustDecodeBounds) return null;
+            return b != null && opts.InSampleSize > 1 ? new Bitmap(b.Width / opts.InSampleSize, b.Height / opts.InSampleSize) : b;
+        }
     }
 }
 

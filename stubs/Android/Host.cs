@@ -38,6 +38,7 @@ namespace Android.Runtime
         public virtual string GetString(int resId) { throw NoDevice("string resources"); }
         public virtual Animation LoadAnimation(Context context, int animId) { throw NoDevice("LoadAnimation"); }
         public virtual Stream OpenAsset(string fileName) { throw NoDevice("assets"); }
+        public virtual Stream OpenDrawable(int drawableId) { throw NoDevice("drawables"); }
         public virtual string PackageName { get { throw NoDevice("PackageName"); } }
         public virtual PackageInfo GetPackageInfo(string packageName) { throw NoDevice("GetPackageInfo"); }
         public virtual Intent GetLaunchIntentForPackage(string packageName) { throw NoDevice("GetLaunchIntentForPackage"); }
