@@ -247,7 +247,7 @@ namespace DormeVel.Tests
 
             var grua = await emergencias.asistenciaAVQ(Asistencia(TipoAsistencia.GRUA));
             Assert.Equal(("6 min", "PV"), (grua.tiempoEstimado, grua.idProv.Substring(0, 2)));
-            var colision = await emergencias.colision(Asistencia(TipoAsistencia.COLISION));
+            var colision = await emergencias.colision(Asistencia(TipoAsistencia.PREGUNTAS_COLISION));
             Assert.StartsWith("AJ", colision.idProv);
 
             var siniestros = await new PolizaDetalle(datos.Ruta).consultaSiniestros("0002468013", "0002");
