@@ -26,6 +26,9 @@ namespace Android.Content
         // Receivers registered at run time (and by the device for the manifest's), with their filters.
         static readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
 
+        // A new device run starts with no receivers.
+        public static void ClearReceivers() { lock (receivers) receivers.Clear(); }
+
         public virtual void StartActivity(Intent intent) { Host.Current.StartActivity(this, intent, -1, null); }
         public virtual ComponentName StartService(Intent service) { return Host.Current.StartService(this, service); }
         public virtual Java.Lang.Object GetSystemService(string name) { return Host.Current.GetSystemService(this, name); }
@@ -207,6 +210,9 @@ namespace Android.Content
     {
         static readonly Dictionary<string, SharedPreferences> byName = new Dictionary<string, SharedPreferences>();
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        // A new device run starts with none.
+        public static void Clear() { lock (byName) byName.Clear(); }
 
         public static SharedPreferences Get(string name)
         {

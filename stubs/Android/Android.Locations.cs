@@ -40,7 +40,8 @@ namespace Android.Locations
 
         public virtual bool IsProviderEnabled(string provider) { return enabled.TryGetValue(provider, out bool e) && e; }
 
-        public virtual Location GetLastKnownLocation(string provider) { return last.TryGetValue(provider, out Location l) ? l : null; }
+        // A provider that is off knows no location.
+        public virtual Location GetLastKnownLocation(string provider) { return IsProviderEnabled(provider) && last.TryGetValue(provider, out Location l) ? l : null; }
 
         public virtual void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
         {

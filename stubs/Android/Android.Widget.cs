@@ -121,7 +121,8 @@ namespace Android.Widget
     public class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context) { }
-        public virtual Drawable IndeterminateDrawable { get; set; }
+        // A progress bar comes with the platform's spinning drawable.
+        public virtual Drawable IndeterminateDrawable { get; set; } = new Drawable(0);
     }
 
     public class DatePicker : FrameLayout

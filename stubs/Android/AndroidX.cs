@@ -204,6 +204,9 @@ namespace AndroidX.Fragment.App
             return added.LastOrDefault(a => a.Key == id).Value;
         }
 
+        // A <fragment> tag of a layout being inflated: the fragment goes in its place at once.
+        public void AddFromLayout(int id, ViewGroup container, Fragment fragment) { Attach(id, container, fragment); }
+
         public virtual bool ExecutePendingTransactions()
         {
             List<Action> ops;
@@ -367,6 +370,9 @@ namespace AndroidX.ViewPager.Widget
         }
 
         public virtual int CurrentItem { get { return current; } set { SetCurrentItem(value, true); } }
+
+        // What the adapter made for the current page (a fragment, for fragment adapters).
+        public Java.Lang.Object CurrentObject { get { return items.TryGetValue(current, out Java.Lang.Object o) ? o : null; } }
 
         public virtual void SetCurrentItem(int item, bool smoothScroll)
         {
