@@ -324,7 +324,7 @@ namespace InsurerServer
                 renovadas.Add(d);
                 lock (candado) registros[S(r, "uuid") + "|" + S(nueva, "poliza") + "|" + S(nueva, "inciso")] = S(r, "token");
             }
-            return R("1", renovadas.Count + " pólizas renovadas.", renovadas);
+            return R("1", renovadas.Count + " pólizas renovadas.", renovadas.Count > 0 ? renovadas : null);
         }
 
         // ---- Payments ----
