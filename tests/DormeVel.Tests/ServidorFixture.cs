@@ -9,7 +9,8 @@ namespace DormeVel.Tests
 {
     /// <summary>
     /// Starts the insurer stand-in in this process on a free loopback port, points the core at it
-    /// through DORMEVEL_REST_URL and keeps the SMS it sends.
+    /// through DORMEVEL_REST_URL (and the maps calls through DORMEVEL_MAPS_URL) and keeps the SMS
+    /// it sends.
     /// </summary>
     public sealed class ServidorFixture : IDisposable
     {
@@ -21,6 +22,7 @@ namespace DormeVel.Tests
             servidor = InsurerServer.Servidor.Crear(new[] { "--urls", "http://127.0.0.1:0" }, sms);
             servidor.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("DORMEVEL_REST_URL", servidor.Urls.First() + "/");
+            Environment.SetEnvironmentVariable("DORMEVEL_MAPS_URL", servidor.Urls.First());
         }
 
         /// <summary>The code in the last SMS sent to this phone.</summary>
@@ -32,6 +34,7 @@ namespace DormeVel.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("DORMEVEL_REST_URL", null);
+            Environment.SetEnvironmentVariable("DORMEVEL_MAPS_URL", null);
             servidor.StopAsync().GetAwaiter().GetResult();
         }
     }
