@@ -206,12 +206,6 @@ namespace DormeVel.Droid
                 DormeVel.ResX.RecursosApp.Culture = idiomaApp;
             }
 
-            if (MainActions.IsPlayServicesAvailable())
-            {
-                Intent intent = new Intent(this, typeof(RegistrationIntentService));
-                StartService(intent);
-            }
-
             countBuscarajustador = 0;
 
             drawerLayout = FindViewById<DrawerLayout>(Resource.Id.drawerLayout);
@@ -415,12 +409,18 @@ namespace DormeVel.Droid
 
 
         /// <summary>
-        /// async void: the database load is awaited before the version check and policy renewal,
+        /// async void: the database load is awaited before the push registration (which writes
+        /// the device to the same file the load replaces), the version check and policy renewal,
         /// but OnCreate does not wait for any of it.
         /// </summary>
         private async void dataBase()
         {
             await MainActions.cargarDatabase();
+            if (MainActions.IsPlayServicesAvailable())
+            {
+                Intent intent = new Intent(this, typeof(RegistrationIntentService));
+                StartService(intent);
+            }
             MainActions.verificarVersion();
             MainActions.renovarPolizas();
             validaciones.validacionesSinAccion();//Son llamadas que se usan para pedir permisos
