@@ -53,10 +53,10 @@ namespace Device
 
         // How long async work under way (an awaited Task.Delay) is waited for while nothing runs
         // and no request is out; the app's pollers wait longer than this between rounds.
-        public int SettleMs { get; set; } = 1500;
+        public int SettleMs { get; set; } = 3500;
 
         // No command pumps longer than this.
-        public int MaxMs { get; set; } = 30000;
+        public int MaxMs { get; set; } = 10000;
 
         public long Now { get { return clock.ElapsedMilliseconds - started + Interlocked.Read(ref skipped); } }
         public bool IsCurrent { get { return thread == Thread.CurrentThread; } }

@@ -132,14 +132,18 @@ namespace Device
 
         public override void Finish(Activity activity) { main.Post(() => phone.Close(activity)); }
 
-        // One instance per service; an intent service handles each intent on a thread of its own.
+        // One instance per service, started from the main thread once the caller's code is done;
+        // an intent service handles each intent on a thread of its own.
         public override ComponentName StartService(Context from, Intent service)
         {
             Type type = service.Component?.Type;
             if (type == null || !ServiceTypes.Contains(type)) return null;
             Service s = GetService(type);
-            if (s is IntentService) main.RunInBackground(() => s.PerformStart(service));
-            else main.Post(() => s.PerformStart(service));
+            main.Post(() =>
+            {
+                if (s is IntentService) main.RunInBackground(() => s.PerformStart(service));
+                else s.PerformStart(service);
+            });
             return service.Component;
         }
 
