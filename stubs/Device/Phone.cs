@@ -229,7 +229,7 @@ namespace Device
             main.Pump(() =>
             {
                 try { Do(cmd, w, line); }
-                catch (CommandError e) { error = e.Message; }
+                catch (Exception e) when (e is CommandError || e is FormatException) { error = e.Message; }
             }, wait);
             if (error != null) return "error: " + error;
             var answer = new StringBuilder("ok");
@@ -278,7 +278,7 @@ namespace Device
                         tp.Hour = t.Hour;
                         tp.Minute = t.Minute;
                     }
-                    else if (v is TextView tv) { tv.RequestFocus(); tv.Text = text; }
+                    else if (v is EditText tv) { tv.RequestFocus(); tv.Text = text; }
                     else throw new CommandError(w[1] + " takes no text");
                     break;
                 }
@@ -296,7 +296,7 @@ namespace Device
                 {
                     Record top = Top();
                     IMenuItem item = Arg(w, 1) == "home" ? new Menu().Add(0, Android.Resource.Id.Home, 0, "home")
-                        : top.Menu?.FindItem(host.Id("Id", w[1]));
+                        : top.Menu?.FindItem(Id(w[1]));
                     if (item == null || !item.IsVisible) throw new CommandError("no menu item " + w[1]);
                     top.Activity.OnOptionsItemSelected(item);
                     break;
@@ -304,7 +304,7 @@ namespace Device
                 case "drawer":
                 {
                     var nav = Shown(Top().Activity.ContentView).OfType<NavigationView>().FirstOrDefault() ?? throw new CommandError("no drawer here");
-                    IMenuItem item = nav.Menu.FindItem(host.Id("Id", Arg(w, 1))) ?? throw new CommandError("no drawer item " + w[1]);
+                    IMenuItem item = nav.Menu.FindItem(Id(Arg(w, 1))) ?? throw new CommandError("no drawer item " + w[1]);
                     nav.PerformItemSelected(item);
                     break;
                 }
@@ -381,6 +381,12 @@ namespace Device
 
         Record Top() { return stack.LastOrDefault() ?? throw new CommandError("no activity is shown"); }
 
+        int Id(string name)
+        {
+            try { return host.Id("Id", name); }
+            catch (InvalidOperationException) { throw new CommandError("the app has no id " + name); }
+        }
+
         void Pick(View v, int n)
         {
             switch (v)
@@ -426,7 +432,7 @@ namespace Device
         // The view a person can see with this id: in the top dialog, else in the activity.
         View Find(string id)
         {
-            int n = host.Id("Id", id);
+            int n = Id(id);
             Dialog d = ShownDialogs().LastOrDefault();
             View root = d != null ? d.Content : Top().Activity.ContentView;
             View v = Shown(root).FirstOrDefault(x => x.Id == n);
