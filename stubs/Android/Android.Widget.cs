@@ -134,8 +134,9 @@ namespace Android.Widget
     public class TimePicker : FrameLayout
     {
         public TimePicker(Context context) : base(context) { }
-        public virtual int Hour { get; set; }
-        public virtual int Minute { get; set; }
+        // It opens at the current time, as on a phone.
+        public virtual int Hour { get; set; } = DateTime.Now.Hour;
+        public virtual int Minute { get; set; } = DateTime.Now.Minute;
     }
 
     public class FrameLayout : ViewGroup { public FrameLayout(Context context) : base(context) { } }

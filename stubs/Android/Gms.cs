@@ -174,11 +174,13 @@ namespace Android.Gms.Maps
         }
     }
 
-    // Each map view or fragment has one map, handed to the callback on the main thread.
+    // Each map view or fragment has one map, handed to the callback on the main thread; a map
+    // fragment's view is a map view showing its map.
     public class MapView : FrameLayout
     {
         public MapView(Context context) : base(context) { }
         public MapView(Context context, GoogleMapOptions options) : base(context) { }
+        internal MapView(Context context, GoogleMap map) : base(context) { Map = map; }
         public GoogleMap Map { get; } = new GoogleMap();
         public void GetMapAsync(IOnMapReadyCallback callback) { Host.Current.Post(() => callback.OnMapReady(Map)); }
     }
@@ -188,6 +190,7 @@ namespace Android.Gms.Maps
         public static MapFragment NewInstance() { return new MapFragment(); }
         public GoogleMap Map { get; } = new GoogleMap();
         public void GetMapAsync(IOnMapReadyCallback callback) { Host.Current.Post(() => callback.OnMapReady(Map)); }
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) { return new MapView(Activity, Map); }
     }
 
     public class SupportMapFragment : AndroidX.Fragment.App.Fragment
@@ -195,6 +198,7 @@ namespace Android.Gms.Maps
         public static SupportMapFragment NewInstance() { return new SupportMapFragment(); }
         public GoogleMap Map { get; } = new GoogleMap();
         public void GetMapAsync(IOnMapReadyCallback callback) { Host.Current.Post(() => callback.OnMapReady(Map)); }
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) { return new MapView(Activity, Map); }
     }
 }
 

@@ -552,6 +552,8 @@ namespace Device
             if (loose.Count > 0) s.Append('\n').Append(lead).Append(string.Join(" ", loose));
         }
 
+        string NameOf(View v) { return v == null ? null : host.Name("Id", v.Id); }
+
         static IEnumerable<View> Ancestors(View v) { for (View p = v.Parent; p != null; p = p.Parent) yield return p; }
 
         static readonly Type[] Containers = { typeof(LinearLayout), typeof(RelativeLayout), typeof(FrameLayout), typeof(ScrollView), typeof(HorizontalScrollView),
@@ -565,8 +567,7 @@ namespace Device
             string off = v.Enabled ? "" : " disabled";
             switch (v)
             {
-                case FragmentFrame ff when ff.Fragment is SupportMapFragment m: return head.Replace(type, "Map") + Map(m.Map);
-                case MapView mv: return head + Map(mv.Map);
+                case MapView mv: return (id ?? NameOf(v.Parent) ?? "") + " Map" + Map(mv.Map);
                 case CompoundButton cb: return head + Quote(cb.Text) + (cb.Checked ? " on" : " off") + off;
                 case TextView tv:
                     if (id == null && string.IsNullOrEmpty(tv.Text)) return null;

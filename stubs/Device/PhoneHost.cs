@@ -204,11 +204,10 @@ namespace Device
         // The fragment a <fragment> tag names is made and put in the tag's place, in the activity.
         View BuildFragment(XElement e, Context context)
         {
-            var frame = new FragmentFrame(context) { Id = IdOf(e) };
+            var frame = new FrameLayout(context) { Id = IdOf(e) };
             Type type = ViewType((string)e.Attribute(A + "name"));
             var fragment = (AndroidX.Fragment.App.Fragment)Activator.CreateInstance(type);
             ((AndroidX.Fragment.App.FragmentActivity)context).SupportFragmentManager.AddFromLayout(frame.Id, frame, fragment);
-            frame.Fragment = fragment;
             return frame;
         }
 
@@ -332,12 +331,5 @@ namespace Device
             SenderId = authorizedEntity;
             return Kept("iid_token", 32);
         }
-    }
-
-    // Where a layout's <fragment> tag stood: holds the fragment and its view.
-    public sealed class FragmentFrame : FrameLayout
-    {
-        public FragmentFrame(Context context) : base(context) { }
-        public AndroidX.Fragment.App.Fragment Fragment { get; internal set; }
     }
 }
