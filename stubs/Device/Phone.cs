@@ -314,6 +314,17 @@ namespace Device
                     (tabs.GetTabAt(Number(w, 1)) ?? throw new CommandError("no tab " + w[1])).Select();
                     break;
                 }
+                case "swipe":
+                    (Find(Arg(w, 1)) as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout ?? throw new CommandError(w[1] + " does not refresh")).PerformRefresh();
+                    break;
+                case "map":
+                {
+                    View v = Find(Arg(w, 1));
+                    MapView mv = Shown(v).OfType<MapView>().FirstOrDefault() ?? throw new CommandError("no map in " + w[1]);
+                    mv.Map.MoveCamera(CameraUpdateFactory.NewLatLng(new Android.Gms.Maps.Model.LatLng(
+                        double.Parse(Arg(w, 2), CultureInfo.InvariantCulture), double.Parse(Arg(w, 3), CultureInfo.InvariantCulture))));
+                    break;
+                }
                 case "back": Back(); break;
                 case "dialog":
                 {
