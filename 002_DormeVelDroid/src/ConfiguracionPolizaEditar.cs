@@ -110,13 +110,11 @@ namespace DormeVel.Droid
             try
             {
                 PolizaConf polizaConf = new PolizaConf(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
-                // The argument order here is alias, name, maternal surname, then paternal surname,
-                // which is not the order of the form fields.
                 polizaConf.editarPoliza(plz.Numero, plz.Inciso,
                     polizaEditarAlias.Text,
                     polizaEditarTextNombre.Text,
-                    polizaEditarTextAMaterno.Text,
-                    polizaEditarTextAPaterno.Text);
+                    polizaEditarTextAPaterno.Text,
+                    polizaEditarTextAMaterno.Text);
                 new Alert().Informacion((RecursosApp.MensajePolizaActualizada1 + " " + RecursosApp.MensajePolizaActualizada2), this).Show();
             }
             catch (ServiceException serviceException)
