@@ -84,7 +84,10 @@ namespace DormeVel.Droid
         {
             int[] mens = null;
             Android.Views.IMenu menu = navigationView.Menu;
-            switch (idIdioma)
+            // idIdioma comes in the app's numbering, as imagenesInicio reads it (1 Spanish,
+            // 2 English, 3 Japanese, 4 Korean); the cases below have Spanish at 0 and English at 1,
+            // and no Japanese case, so Japanese keeps the layout's titles as case 0 does.
+            switch (idIdioma == 2 ? 1 : idIdioma == 1 || idIdioma == 3 ? 0 : idIdioma)
             {
                 case 0:
                     // Order differs from the other cases: here reservar comes first, while the
@@ -116,8 +119,6 @@ namespace DormeVel.Droid
                     menu.GetItem(6).SetTitle(Resource.String.menu_infofr);
                     break;
                 case 3:
-                    // Case 3 uses the pt strings, while imagenesInicio uses the JP images for the
-                    // same id.
                     mens = new int[]{Resource.String.menu_mensajept,
                                      Resource.String.menu_reservarpt,
                                      Resource.String.menu_viajespt};
