@@ -47,7 +47,8 @@ namespace Android.Webkit
         public WebViewClient Client { get; private set; }
         public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces { get { return interfaces; } }
 
-        public virtual void LoadUrl(string url) { Url = url; }
+        // The page loads as soon as the main thread gets to it: the chrome client hears 100%.
+        public virtual void LoadUrl(string url) { Url = url; Android.Runtime.Host.Current.Post(() => ChromeClient?.OnProgressChanged(this, 100)); }
         public virtual void SetWebChromeClient(WebChromeClient client) { ChromeClient = client; }
         public virtual void SetWebViewClient(WebViewClient client) { Client = client; }
         public virtual void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { interfaces[interfaceName] = obj; }

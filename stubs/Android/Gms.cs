@@ -155,7 +155,8 @@ namespace Android.Gms.Maps
         }
 
         public void SetOnCameraChangeListener(IOnCameraChangeListener listener) { cameraListener = listener; }
-        public void SetOnMapLoadedCallback(IOnMapLoadedCallback callback) { MapLoadedCallback = callback; }
+        // The map has nothing to fetch, so it is loaded as soon as the main thread gets to it.
+        public void SetOnMapLoadedCallback(IOnMapLoadedCallback callback) { MapLoadedCallback = callback; if (callback != null) Host.Current.Post(callback.OnMapLoaded); }
 
         public interface IOnCameraChangeListener { void OnCameraChange(CameraPosition position); }
         public interface IOnMapLoadedCallback { void OnMapLoaded(); }
