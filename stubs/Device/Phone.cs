@@ -351,6 +351,14 @@ namespace Device
                     main.RunInBackground(() => service.OnMessageReceived(host.SenderId ?? "", data));
                     break;
                 }
+                case "token":
+                {
+                    Type type = host.ServiceTypes.FirstOrDefault(t => typeof(Android.Gms.Iid.InstanceIDListenerService).IsAssignableFrom(t)) ?? throw new CommandError("the app has no token listener");
+                    host.NewInstanceIdToken();
+                    var service = (Android.Gms.Iid.InstanceIDListenerService)host.GetService(type);
+                    main.RunInBackground(service.OnTokenRefresh);
+                    break;
+                }
                 case "notification":
                 {
                     int n = Number(w, 1);

@@ -331,5 +331,8 @@ namespace Device
             SenderId = authorizedEntity;
             return Kept("iid_token", 32);
         }
+
+        // The instance id is reset: the next token asked for is a new one.
+        public void NewInstanceIdToken() { lock (services) File.Delete(Path.Combine(dataDir, ".phone-iid_token")); }
     }
 }
