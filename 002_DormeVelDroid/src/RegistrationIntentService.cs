@@ -56,10 +56,10 @@ namespace DormeVel.Droid
             ISharedPreferencesEditor editor = prefs.Edit();
             editor.PutString("pusk_token", token);
             editor.Commit();
-            // TOKEN is assigned after the thread starts, so SendRegistrationToAppServer can read
-            // it before it is set. That ordering is kept here as it stands.
-            new System.Threading.Thread(SendRegistrationToAppServer) { IsBackground = true }.Start();
+            // TOKEN is assigned before the thread starts, so SendRegistrationToAppServer sends
+            // this token.
             TOKEN = token;
+            new System.Threading.Thread(SendRegistrationToAppServer) { IsBackground = true }.Start();
         }
 
         private async void SendRegistrationToAppServer()
