@@ -430,7 +430,7 @@ namespace InsurerServer
                     foreach (var k in new[] { "ejercicio", "numero", "fecha", "cobertura", "moneda", "estInicial" }) d[k] = S(s["deducible"], k);
                     lista.Add(d);
                 }
-            return lista.Count == 0 ? R("2", "No hay deducibles pendientes de pago.") : R("1", "", lista);
+            return lista.Count == 0 ? R("0", "No hay deducibles pendientes de pago.") : R("1", "", lista);
         }
 
         public IResult ConsultaDeducible(string siniestro)

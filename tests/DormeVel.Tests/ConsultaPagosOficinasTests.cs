@@ -179,6 +179,7 @@ namespace DormeVel.Tests
             Assert.Contains("deducibleTextSiniestro TextView \"0426000205\"", pago);
             Assert.Contains("deducibleTextMensaje TextView \"La factura se enviará a ana@correo.example.\"", pago);
             Assert.StartsWith("MainActivity", Pasos(d, "tap btn_regresar"));
+            Assert.Contains("No hay deducibles pendientes de pago.", Pasos(d, "start PolizaLista accion=pagoDeducible", "pick polizaListaView 0"));
 
             Assert.Contains("listViewValuacion ListView [0 \"DM · DAÑOS MATERIALES · SI · 36000.00\"]",
                 Pasos(d, "start PagosDeduciblesValuacion \"object=" + Extra(consulta) + "\""));

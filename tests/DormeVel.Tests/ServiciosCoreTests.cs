@@ -188,7 +188,7 @@ namespace DormeVel.Tests
             });
 
             Assert.Equal(("3500.00", numero), (recibo.importe, recibo.siniestro));
-            Assert.Null(await pago.ListaDeducible("0001234567", "0001"));
+            Assert.Equal("No hay deducibles pendientes de pago.", (await Assert.ThrowsAsync<ServiceException>(() => pago.ListaDeducible("0001234567", "0001"))).Message);
         }
 
         [Fact]
