@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -205,20 +206,29 @@ namespace Android.Content
         void Apply();
     }
 
-    // Preferences kept in memory, one set per name; an editor's changes land on Commit or Apply.
+    // Preferences, one set per name, kept in the install's shared_prefs folder as Android keeps
+    // them, so a later run on the same install finds them; an editor's changes land on Commit or Apply.
     public sealed class SharedPreferences : ISharedPreferences
     {
         static readonly Dictionary<string, SharedPreferences> byName = new Dictionary<string, SharedPreferences>();
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static string folder;
+        string file;
 
-        // A new device run starts with none.
-        public static void Clear() { lock (byName) byName.Clear(); }
+        // A new device run reads them again from its install's folder.
+        public static void Clear(string folder) { lock (byName) { byName.Clear(); SharedPreferences.folder = folder; } }
 
         public static SharedPreferences Get(string name)
         {
             lock (byName)
             {
-                if (!byName.TryGetValue(name, out SharedPreferences p)) byName[name] = p = new SharedPreferences();
+                if (!byName.TryGetValue(name, out SharedPreferences p))
+                {
+                    byName[name] = p = new SharedPreferences { file = folder == null ? null : Path.Combine(folder, name + ".json") };
+                    if (p.file != null && File.Exists(p.file))
+                        foreach (var v in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(p.file)))
+                            p.values[v.Key] = v.Value.ValueKind == JsonValueKind.Number ? v.Value.GetInt32() : v.Value.ValueKind == JsonValueKind.String ? v.Value.GetString() : (object)v.Value.GetBoolean();
+                }
                 return p;
             }
         }
@@ -251,6 +261,11 @@ namespace Android.Content
                     {
                         if (c.Value == null) prefs.values.Remove(c.Key);
                         else prefs.values[c.Key] = c.Value;
+                    }
+                    if (prefs.file != null)
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(prefs.file));
+                        File.WriteAllText(prefs.file, JsonSerializer.Serialize(prefs.values));
                     }
                 }
                 return true;

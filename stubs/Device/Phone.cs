@@ -68,7 +68,7 @@ namespace Device
             oldDocuments = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
             Environment.SetEnvironmentVariable("HOME", DataDir);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDir);
-            SharedPreferences.Clear();
+            SharedPreferences.Clear(Path.Combine(DataDir, "shared_prefs"));
             Context.ClearReceivers();
             Application.Instance = new Application();
             Java.Util.Locale.Default = new Java.Util.Locale(locale);

@@ -56,6 +56,14 @@ namespace DormeVel.Tests
             Assert.StartsWith("MainActivity", d.Run("screen"));
             Assert.DoesNotContain(d.Telefono.Activities, a => a is WelcomeActivity);
             Assert.Equal("0009999999", new ConfiguracionDB(d.Ruta).obtener_polizas().Single().Poliza);
+
+            // The phone started again on the same install.
+            using (var otraVez = new Device.Phone(d.Ruta))
+            {
+                otraVez.Launch();
+                Assert.StartsWith("MainActivity", otraVez.Run("screen"));
+            }
+            Assert.Equal("0009999999", new ConfiguracionDB(d.Ruta).obtener_polizas().Single().Poliza);
         }
 
         [Fact]
