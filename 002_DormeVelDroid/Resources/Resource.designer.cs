@@ -796,6 +796,11 @@ namespace DormeVel.Droid
 			public const int webViewLogin = 0x7f0a0274;
 			public const int web_view = 0x7f0a0275;
 			public const int webviewChat = 0x7f0a0276;
+			public const int GasolinaGasolina84 = 0x7f0a0701;
+			public const int GasolinaGasolina90 = 0x7f0a0702;
+			public const int GasolinaGasolina95 = 0x7f0a0703;
+			public const int GasolinaGasolina97 = 0x7f0a0704;
+			public const int GasolinaDiesel = 0x7f0a0705;
 		}
 		public partial class Layout
 		{

@@ -423,14 +423,14 @@ namespace DormeVel.Droid
         {
             asistenciaBuscarDireccion.ItemClick += AutoCompleteOption_Click;
 
-            // Each keystroke requests Place Autocomplete predictions limited to Mexico, and the
+            // Each keystroke requests Place Autocomplete predictions limited to Peru, and the
             // dropdown adapter is rebuilt from the descriptions.
             asistenciaBuscarDireccion.TextChanged += async (s, e) =>
                         {
                             try
                             {
                                 // The typed text is appended without URL encoding.
-                                autoCompleteOptions = await fnDownloadString(strAutoCompleteGoogleApi + asistenciaBuscarDireccion.Text + "&key=" + strGoogleApiKey + "&sensor=false&components=country:MX");
+                                autoCompleteOptions = await fnDownloadString(strAutoCompleteGoogleApi + asistenciaBuscarDireccion.Text + "&key=" + strGoogleApiKey + "&sensor=false&components=country:PE");
                                 // "Exception" is the sentinel fnDownloadString returns on any
                                 // download failure.
                                 if (autoCompleteOptions == "Exception")
@@ -477,7 +477,7 @@ namespace DormeVel.Droid
             {
                 StringBuilder uriBuilder = new StringBuilder();
                 uriBuilder.Append(strGeoCodingUrl)
-                    .Append("?address=").Append(asistenciaBuscarDireccion.Text).Append("&sensor=false&components=country:MX");
+                    .Append("?address=").Append(asistenciaBuscarDireccion.Text).Append("&sensor=false&components=country:PE");
 
                 // The geocoding request carries no key parameter, unlike the autocomplete request.
                 string strGeoCode = await fnDownloadString(uriBuilder.ToString());
