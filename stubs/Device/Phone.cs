@@ -264,6 +264,8 @@ namespace Device
                 {
                     View v = Find(Arg(w, 1));
                     if (!v.Enabled) throw new CommandError(w[1] + " is disabled");
+                    // A touch on a text field focuses it before the click, as on a phone.
+                    if (v is EditText) v.RequestFocus();
                     v.PerformClick();
                     break;
                 }
