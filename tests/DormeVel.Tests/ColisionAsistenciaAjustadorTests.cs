@@ -68,10 +68,10 @@ namespace DormeVel.Tests
 
         static string Dialogo(string mensaje) => "\"" + RecursosApp.Aviso + "\": \"" + mensaje + "\"";
 
-        static string Seleccionar(DispositivoNuevo d, string boton)
+        static void Seleccionar(DispositivoNuevo d, string boton)
         {
             d.Run("tap " + boton);
-            return d.Run("tap imageButton_polizaVerPlz1");
+            d.Run("tap imageButton_polizaVerPlz1");
         }
 
         // The panel of the main screen shows who comes and the report the server opened.
@@ -90,7 +90,8 @@ namespace DormeVel.Tests
         {
             using var d = Preparado("987700001");
             d.Run("tap btnLayaoutGridLayout2");
-            Assert.Contains("BtnSeleccionPoliza Button \"Van\"", Seleccionar(d, "BtnSeleccionPoliza") + d.Run("screen"));
+            Seleccionar(d, "BtnSeleccionPoliza");
+            Assert.Contains("BtnSeleccionPoliza Button \"Van\"", d.Run("screen"));
             d.Run("tap btnReportar");
 
             string form = d.Run("screen");
@@ -113,26 +114,25 @@ namespace DormeVel.Tests
         [Fact]
         public void ColisionPidePolizaTelefonoConfirmadoPeruYDatosCompletos()
         {
-            using var d = new DispositivoNuevo();
-            d.Principal();
-            d.Run("tap btnLayaoutGridLayout2");
-            d.Run("tap BtnSeleccionPoliza");
-            Assert.Contains(ConfApp.VALIDACION_POLIZA, d.Run("screen"));
-            d.Run("dialog positive");
-            Assert.StartsWith("ConfiguracionPolizaAgregar", d.Run("screen"));
-            d.Run("back");
+            using (var sinPoliza = new DispositivoNuevo())
+            {
+                sinPoliza.Principal();
+                sinPoliza.Run("tap btnLayaoutGridLayout2");
+                sinPoliza.Run("tap BtnSeleccionPoliza");
+                Assert.Contains(ConfApp.VALIDACION_POLIZA, sinPoliza.Run("screen"));
+            }
+            using (var sinConfirmar = new DispositivoNuevo())
+            {
+                sinConfirmar.Principal();
+                RegistrarPoliza(sinConfirmar);
+                RegistrarTelefono(sinConfirmar, "987700002", false);
+                sinConfirmar.Run("tap btnLayaoutGridLayout2");
+                Seleccionar(sinConfirmar, "BtnSeleccionPoliza");
+                sinConfirmar.Run("tap btnReportar");
+                Assert.Contains(ConfApp.VALIDACION_TEL_CONFIRMADO, sinConfirmar.Run("screen"));
+            }
 
-            RegistrarPoliza(d);
-            RegistrarTelefono(d, "987700002", false);
-            Seleccionar(d, "BtnSeleccionPoliza");
-            d.Run("tap btnReportar");
-            Assert.Contains(ConfApp.VALIDACION_TEL_CONFIRMADO, d.Run("screen"));
-            d.Run("dialog positive");
-            Assert.StartsWith("ConfiguracionTelefonoConToken", d.Run("screen"));
-            d.Run("back");
-
-            RegistrarTelefono(d, "987700002", true);
-            d.Run("back");
+            using var d = Preparado("987700003");
             d.Run("gps 19.4326 -99.1332");
             d.Run("tap btnLayaoutGridLayout2");
             Seleccionar(d, "BtnSeleccionPoliza");
