@@ -480,8 +480,9 @@ namespace InsurerServer
 
         static string Minutos(double metros) => Math.Ceiling(metros / 500) + " min";
 
-        /// <summary>Opens a report on the policy, assigns the next adjuster (or provider) of that kind and
-        /// places them 3 km from the reporter.</summary>
+        /// <summary>Opens a report on the policy, assigns the next adjuster (or provider) of that kind whose
+        /// base is within the service radius and places them 3 km from the reporter; out of every
+        /// radius the report stays open with nobody assigned yet.</summary>
         JsonObject Reporta(JsonObject b, string causa, string tipoAjustador, out string error)
         {
             error = null;
@@ -490,8 +491,9 @@ namespace InsurerServer
             if (!Coordenada(S(b, "latitud"), out double lat) || !Coordenada(S(b, "longitud"), out double lon)) { error = "La ubicación no es válida."; return null; }
             lock (candado)
             {
-                var candidatos = Arr(datos["ajustadores"]).Where(x => S(x, "tipo") == tipoAjustador).ToList();
-                var aj = candidatos[asignaciones++ % candidatos.Count];
+                var candidatos = Arr(datos["ajustadores"]).Where(x => S(x, "tipo") == tipoAjustador
+                    && Distancia(lat, lon, (double)x["latitud"], (double)x["longitud"]) <= (double)datos["radioServicioKm"] * 1000).ToList();
+                var aj = candidatos.Count == 0 ? new JsonObject() : candidatos[asignaciones++ % candidatos.Count];
                 string numero = "R" + DateTime.Now.Year + (reportes.Count + 1).ToString("D6");
                 var reporte = new JsonObject
                 {
@@ -511,7 +513,7 @@ namespace InsurerServer
                 };
                 foreach (var anterior in reportes.Where(r => S(r, "poliza") == S(p, "poliza") && S(r, "inciso") == S(p, "inciso"))) anterior["abierto"] = false;
                 reportes.Add(reporte);
-                posicionAjustador[S(aj, "clave")] = (lat + 0.019, lon + 0.019 / Math.Cos(lat * Math.PI / 180));
+                if (candidatos.Count > 0) posicionAjustador[S(aj, "clave")] = (lat + 0.019, lon + 0.019 / Math.Cos(lat * Math.PI / 180));
                 return reporte;
             }
         }
@@ -532,10 +534,10 @@ namespace InsurerServer
             int tipo = int.TryParse(S(b, "tipoBeneficio"), out int t) && t >= 0 && t < Beneficios.Length ? t : 0;
             var r = Reporta(b, Beneficios[tipo], tipo == 5 ? "AJUSTADOR" : "PROVEEDOR", out string error);
             if (r == null) return sobre ? R("0", error) : Results.Text(error, statusCode: 400);
-            var pos = posicionAjustador[S(r, "claveAjustador")];
             Coordenada(S(b, "latitud"), out double lat);
             Coordenada(S(b, "longitud"), out double lon);
-            var respuesta = new JsonObject { ["reporte"] = S(r, "reporte"), ["idProv"] = S(r, "claveAjustador"), ["nombreProv"] = S(r, "asignado"), ["tiempoEstimado"] = Minutos(Distancia(lat, lon, pos.lat, pos.lon)) };
+            var respuesta = new JsonObject { ["reporte"] = S(r, "reporte"), ["idProv"] = S(r, "claveAjustador"), ["nombreProv"] = S(r, "asignado"),
+                ["tiempoEstimado"] = posicionAjustador.TryGetValue(S(r, "claveAjustador"), out var pos) ? Minutos(Distancia(lat, lon, pos.lat, pos.lon)) : "" };
             return sobre ? R("1", "Asistencia registrada.", respuesta) : Results.Text(respuesta.ToJsonString(), "application/json");
         }
 

@@ -85,10 +85,9 @@ namespace DormeVel.Tests
             return panel;
         }
 
-        [Fact]
-        public void ColisionSeReportaConTerceroYElPanelMuestraAlAjustador()
+        // Inicio → Colision with the policy → ColisionAutomatica with a third party → the report.
+        static void ReportarColision(DispositivoNuevo d)
         {
-            using var d = Preparado("987700001");
             d.Run("tap btnLayaoutGridLayout2");
             Seleccionar(d, "BtnSeleccionPoliza");
             Assert.Contains("BtnSeleccionPoliza Button \"Van\"", d.Run("screen"));
@@ -106,8 +105,28 @@ namespace DormeVel.Tests
             d.Run("type ColisionDatePicker " + antes.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
             d.Run("type ColisionTimePicker " + antes.ToString("HH:mm", CultureInfo.InvariantCulture));
             d.Run("tap btnReportarColision");
+        }
+
+        [Fact]
+        public void ColisionSeReportaConTerceroYElPanelMuestraAlAjustador()
+        {
+            using var d = Preparado("987700001");
+            ReportarColision(d);
 
             Assert.Matches("marker \"" + RecursosApp.Ubicacion + "\" \\(-12.1219, -77.03\\); marker \"" + RecursosApp.Ajustador + "\"", PanelConAjustador(d, "AJ"));
+            Assert.Empty(d.Telefono.Crashes);
+        }
+
+        [Fact]
+        public void ColisionSinAjustadorCercaQuedaEnLaPantallaDeEspera()
+        {
+            using var d = Preparado("987700011");
+            d.Run("gps -16.409 -71.5375");
+            ReportarColision(d);
+
+            string espera = d.Run("screen");
+            Assert.StartsWith("EmergenciaPantallaBloque", espera);
+            Assert.Contains(AbiertoEnServidor(d.Ruta), espera);
             Assert.Empty(d.Telefono.Crashes);
         }
 
