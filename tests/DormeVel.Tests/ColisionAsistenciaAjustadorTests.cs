@@ -28,7 +28,6 @@ namespace DormeVel.Tests
     {
         const string Poliza = "0002468013";
         readonly ServidorFixture servidor;
-        readonly string uuid = Guid.NewGuid().ToString("N");
 
         public ColisionAsistenciaAjustadorTests(ServidorFixture servidor)
         {
@@ -40,23 +39,10 @@ namespace DormeVel.Tests
         {
             var d = new DispositivoNuevo();
             d.Principal();
-            RegistrarPoliza(d);
-            RegistrarTelefono(d, telefono, true);
+            d.RegistrarPoliza("2468013", "2", "46801", "Van", "Luis", "Soto", "Vega");
+            d.RegistrarTelefono(servidor, telefono, true);
             return d;
         }
-
-        void RegistrarPoliza(DispositivoNuevo d, string numero = "2468013", string inciso = "2", string serie = "46801") => Esperar(() => new PolizaConf(d.Ruta).agregarPoliza(new Poliza
-        {
-            Numero = numero, Inciso = inciso, Alias = "Van", NoSerie = serie, Nombre = "Luis", APaterno = "Soto", AMaterno = "Vega",
-            Token = "push", Uuid = uuid, TipoDispositivo = TipoDispositivoEnum.ANDROID
-        }));
-
-        void RegistrarTelefono(DispositivoNuevo d, string telefono, bool confirmado) => Task.Run(async () =>
-        {
-            var tel = new TelefonoConf(d.Ruta);
-            if (tel.obtener_telefono() == null) await tel.agregarTelefono(telefono, uuid);
-            if (confirmado) await tel.confirmarToken(servidor.UltimoCodigo(telefono), uuid);
-        }).GetAwaiter().GetResult();
 
         static void Esperar(Func<Task> llamada) => Task.Run(llamada).GetAwaiter().GetResult();
 
@@ -143,8 +129,8 @@ namespace DormeVel.Tests
             using (var sinConfirmar = new DispositivoNuevo())
             {
                 sinConfirmar.Principal();
-                RegistrarPoliza(sinConfirmar);
-                RegistrarTelefono(sinConfirmar, "987700002", false);
+                sinConfirmar.RegistrarPoliza("2468013", "2", "46801", "Van", "Luis", "Soto", "Vega");
+                sinConfirmar.RegistrarTelefono(servidor, "987700002", false);
                 sinConfirmar.Run("tap btnLayaoutGridLayout2");
                 Seleccionar(sinConfirmar, "BtnSeleccionPoliza");
                 sinConfirmar.Run("tap btnReportar");
@@ -347,7 +333,7 @@ namespace DormeVel.Tests
         {
             using var d = new DispositivoNuevo();
             d.Principal();
-            RegistrarPoliza(d, "7654321", "1", "54321");
+            d.RegistrarPoliza("7654321", "1", "54321", "Van", "Luis", "Soto", "Vega");
             d.Run("gps off");
             d.Run("drawer nav_procurador");
             Assert.Contains("\"" + RecursosApp.MensajeNoGPS + "\"", d.Run("screen"));

@@ -21,7 +21,6 @@ namespace DormeVel.Tests
     public class ConsultaPagosOficinasTests
     {
         readonly ServidorFixture servidor;
-        readonly string uuid = Guid.NewGuid().ToString("N");
 
         public ConsultaPagosOficinasTests(ServidorFixture servidor)
         {
@@ -29,24 +28,12 @@ namespace DormeVel.Tests
         }
 
         /// <summary>The main screen with these policies ("numero/inciso/digitos") registered.</summary>
-        DispositivoNuevo Con(params string[] polizas)
+        static DispositivoNuevo Con(params string[] polizas)
         {
             var d = new DispositivoNuevo();
             d.Principal();
-            foreach (string[] p in polizas.Select(p => p.Split('/')))
-                new PolizaConf(d.Ruta).agregarPoliza(new Poliza
-                {
-                    Numero = p[0], Inciso = p[1], NoSerie = p[2], Alias = "Auto", Nombre = "Ana", APaterno = "Ruiz", AMaterno = "Paz",
-                    Token = "t", Uuid = uuid, TipoDispositivo = TipoDispositivoEnum.ANDROID
-                }).GetAwaiter().GetResult();
+            foreach (string[] p in polizas.Select(p => p.Split('/'))) d.RegistrarPoliza(p[0], p[1], p[2]);
             return d;
-        }
-
-        void Telefono(DispositivoNuevo d, string numero, bool confirmado)
-        {
-            var telefono = new TelefonoConf(d.Ruta);
-            telefono.agregarTelefono(numero, uuid).GetAwaiter().GetResult();
-            if (confirmado) telefono.confirmarToken(servidor.UltimoCodigo(numero), uuid).GetAwaiter().GetResult();
         }
 
         static string Aviso(string mensaje) => "dialog \"" + RecursosApp.Aviso + "\": \"" + mensaje + "\"";
@@ -98,7 +85,7 @@ namespace DormeVel.Tests
         public void PagaUnReciboDesdeElDetalleDeLaPoliza()
         {
             using var d = Con("3579135/1/35791");
-            Telefono(d, "987800001", true);
+            d.RegistrarTelefono(servidor, "987800001", true);
 
             Assert.Contains("PagosTextImporte TextView \"870.00\"", Pasos(d, "drawer nav_poliza", "pick polizaListaView 0", "menu toolbarPagos", "tap ButtonReciboPagar"));
             string confirmacion = Pasos(d, "tap btnSiguientePagoPoliza", "pick spinnerFormaPago 1", "type edTitularTarjeta Ana Ruiz", "pick spinnerTipoTarjeta 1",
@@ -122,7 +109,7 @@ namespace DormeVel.Tests
 
             using var c = Con("2468013/2/46801", "1234567/1/12345", "3579135/1/35791", "7654321/1/54321", "7654322/1/54321");
             Assert.Contains(Aviso(ConfApp.VALIDACION_TELEFONO), Pasos(c, "tab 2", "tap imgViewRed"));
-            Telefono(c, "987800002", true);
+            c.RegistrarTelefono(servidor, "987800002", true);
             Assert.Contains("infoDetalleRecibosListView ListView [0 \"1 · PAGADO\",1 \"2 · CANCELADO\"]", Pasos(c, "back", "tap imgViewRed"));
             Assert.Contains("polizaListaView ListView [0 \"Auto · 0002468013", Pasos(c, "back", "tap btnVerMas"));
             Assert.Contains("infoDetalleRecibosListView ListView [0 \"1 · PENDIENTE\"]", Pasos(c, "pick polizaListaView 4"));
@@ -133,9 +120,9 @@ namespace DormeVel.Tests
         {
             using var d = Con("1234567/1/12345", "2468013/2/46801");
             Assert.Contains(Aviso(ConfApp.VALIDACION_TELEFONO), Pasos(d, "drawer nav_poliza", "pick polizaListaView 0", "menu toolbarPagos"));
-            Telefono(d, "987800003", false);
+            d.RegistrarTelefono(servidor, "987800003", false);
             Assert.Contains(Aviso(ConfApp.VALIDACION_TEL_CONFIRMADO), Pasos(d, "back", "menu toolbarPagos"));
-            new TelefonoConf(d.Ruta).confirmarToken(servidor.UltimoCodigo("987800003"), uuid).GetAwaiter().GetResult();
+            new TelefonoConf(d.Ruta).confirmarToken(servidor.UltimoCodigo("987800003"), d.Uuid).GetAwaiter().GetResult();
 
             string sinPendientes = Pasos(d, "back", "back", "back", "drawer nav_poliza", "pick polizaListaView 1", "menu toolbarPagos");
             Assert.Contains("MensajeRecibos TextView \"La póliza no tiene recibos pendientes de pago.\"", sinPendientes);
@@ -162,7 +149,7 @@ namespace DormeVel.Tests
         public void DeducibleRevisaElFormularioSePagaYMuestraSuValuacion()
         {
             using var d = Con("3579135/1/35791");
-            Telefono(d, "987800004", true);
+            d.RegistrarTelefono(servidor, "987800004", true);
             var consulta = new PolizaPago(d.Ruta).ConsultaDeducible("0426000205").GetAwaiter().GetResult();
 
             Assert.Contains("DeducibleSiniestroLista ListView [0", Pasos(d, "start PolizaLista accion=pagoDeducible", "pick polizaListaView 0"));

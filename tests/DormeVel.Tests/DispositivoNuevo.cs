@@ -1,5 +1,9 @@
 using System;
+using System.Threading.Tasks;
 using Device;
+using DormeVel.Modelo.Configuracion;
+using DormeVel.Rest.Modelo;
+using DormeVel.Servicios.Configuracion;
 
 namespace DormeVel.Tests
 {
@@ -27,6 +31,32 @@ namespace DormeVel.Tests
             Telefono.Launch();
             Run("tap btn_skip");
             return Run("screen");
+        }
+
+        /// <summary>The phone's Android id, the uuid the app sends with its own requests.</summary>
+        public string Uuid => Android.Provider.Settings.Secure.GetString(null, Android.Provider.Settings.Secure.AndroidId);
+
+        /// <summary>Registers the policy on the insurer and in the app's data, through the core's own service.</summary>
+        public void RegistrarPoliza(string numero, string inciso, string digitos, string alias = "Auto", string nombre = "Ana", string aPaterno = "Ruiz", string aMaterno = "Paz")
+        {
+            var poliza = new Poliza
+            {
+                Numero = numero, Inciso = inciso, Alias = alias, NoSerie = digitos, Nombre = nombre, APaterno = aPaterno, AMaterno = aMaterno,
+                Token = "t", Uuid = Uuid, TipoDispositivo = TipoDispositivoEnum.ANDROID
+            };
+            Task.Run(() => new PolizaConf(Ruta).agregarPoliza(poliza)).GetAwaiter().GetResult();
+        }
+
+        /// <summary>Registers the phone, unless one is stored, and confirms it with the code the server sent when asked.</summary>
+        public void RegistrarTelefono(ServidorFixture servidor, string numero, bool confirmado)
+        {
+            string uuid = Uuid;
+            Task.Run(async () =>
+            {
+                var telefono = new TelefonoConf(Ruta);
+                if (telefono.obtener_telefono() == null) await telefono.agregarTelefono(numero, uuid);
+                if (confirmado) await telefono.confirmarToken(servidor.UltimoCodigo(numero), uuid);
+            }).GetAwaiter().GetResult();
         }
 
         public void Dispose()

@@ -26,20 +26,6 @@ namespace DormeVel.Tests
             this.servidor = servidor;
         }
 
-        static string Uuid => Android.Provider.Settings.Secure.GetString(null, Android.Provider.Settings.Secure.AndroidId);
-
-        static Task Registrar(string ruta, string numero, string inciso, string digitos) => new PolizaConf(ruta).agregarPoliza(new Poliza
-        {
-            Numero = numero, Inciso = inciso, Alias = "Auto" + inciso, NoSerie = digitos, Nombre = "Ana", APaterno = "Ruiz", AMaterno = "Paz",
-            Token = "t", Uuid = Uuid, TipoDispositivo = TipoDispositivoEnum.ANDROID
-        });
-
-        async Task Telefono(string ruta, string numero, bool confirmado)
-        {
-            await new TelefonoConf(ruta).agregarTelefono(numero, Uuid);
-            if (confirmado) await new TelefonoConf(ruta).confirmarToken(servidor.UltimoCodigo(numero), Uuid);
-        }
-
         static string Familiar(DispositivoNuevo d, string accion, string numero, string objeto = "")
         {
             d.Run("start ConfiguracionNotificarFamiliaresAgregarEditar accion=" + accion + " titulo=Telefono " + objeto);
@@ -100,7 +86,7 @@ namespace DormeVel.Tests
         {
             using var d = new DispositivoNuevo();
             d.Principal();
-            await Registrar(d.Ruta, "1234567", "2", "13579");
+            d.RegistrarPoliza("1234567", "2", "13579", "Auto2");
             new NIPConf(d.Ruta).agregarNIP("4321", "1", "azul");
 
             Entrar(d, "4321");
@@ -123,8 +109,8 @@ namespace DormeVel.Tests
         {
             using var d = new DispositivoNuevo();
             d.Principal();
-            await Registrar(d.Ruta, "1234567", "2", "13579");
-            await Telefono(d.Ruta, "987222333", true);
+            d.RegistrarPoliza("1234567", "2", "13579", "Auto2");
+            d.RegistrarTelefono(servidor, "987222333", true);
             new NIPConf(d.Ruta).agregarNIP("4321", "1", "azul");
             var detalle = new PolizaDetalle(d.Ruta);
 
@@ -148,7 +134,7 @@ namespace DormeVel.Tests
         {
             using var d = new DispositivoNuevo();
             d.Principal();
-            await Registrar(d.Ruta, "1234567", "2", "13579");
+            d.RegistrarPoliza("1234567", "2", "13579", "Auto2");
 
             d.Run("start PolizaLista accion=alarma");
             d.Run("pick polizaListaView 0");
@@ -177,9 +163,9 @@ namespace DormeVel.Tests
             Assert.Contains(ConfApp.VALIDACION_POLIZA, d.Run("screen"));
             d.Run("dialog positive");
             d.Run("back");
-            await Registrar(d.Ruta, "7654321", "1", "54321");
-            await Registrar(d.Ruta, "1234567", "2", "13579");
-            await Telefono(d.Ruta, "987222444", false);
+            d.RegistrarPoliza("7654321", "1", "54321", "Auto1");
+            d.RegistrarPoliza("1234567", "2", "13579", "Auto2");
+            d.RegistrarTelefono(servidor, "987222444", false);
             d.Run("tab 1");
             d.Run("tap BotonRojo");
             Assert.Contains(RecursosApp.ErrorNoTelvanex, d.Run("screen"));
