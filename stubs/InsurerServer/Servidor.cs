@@ -482,7 +482,7 @@ namespace InsurerServer
 
         /// <summary>Opens a report on the policy, assigns the next adjuster (or provider) of that kind whose
         /// base is within the service radius and places them 3 km from the reporter; out of every
-        /// radius the report stays open with nobody assigned yet.</summary>
+        /// radius the report stays open with nobody assigned yet (adjuster key "00000").</summary>
         JsonObject Reporta(JsonObject b, string causa, string tipoAjustador, out string error)
         {
             error = null;
@@ -499,7 +499,7 @@ namespace InsurerServer
                 {
                     ["poliza"] = S(p, "poliza"), ["inciso"] = S(p, "inciso"), ["abierto"] = true,
                     ["reporte"] = numero, ["numReporte"] = numero, ["tipo"] = "1", ["causa"] = causa,
-                    ["asignado"] = S(aj, "nombre"), ["claveAjustador"] = S(aj, "clave"), ["telefono"] = S(aj, "telefono"),
+                    ["asignado"] = S(aj, "nombre"), ["claveAjustador"] = candidatos.Count == 0 ? "00000" : S(aj, "clave"), ["telefono"] = S(aj, "telefono"),
                     ["detalle"] = new JsonObject
                     {
                         ["ajustador"] = S(aj, "nombre"), ["numAjustador"] = S(aj, "clave"), ["telContacto"] = S(aj, "telefono"),
@@ -536,7 +536,7 @@ namespace InsurerServer
             if (r == null) return sobre ? R("0", error) : Results.Text(error, statusCode: 400);
             Coordenada(S(b, "latitud"), out double lat);
             Coordenada(S(b, "longitud"), out double lon);
-            var respuesta = new JsonObject { ["reporte"] = S(r, "reporte"), ["idProv"] = S(r, "claveAjustador"), ["nombreProv"] = S(r, "asignado"),
+            var respuesta = new JsonObject { ["reporte"] = S(r, "reporte"), ["idProv"] = S(r["detalle"], "numAjustador"), ["nombreProv"] = S(r, "asignado"),
                 ["tiempoEstimado"] = posicionAjustador.TryGetValue(S(r, "claveAjustador"), out var pos) ? Minutos(Distancia(lat, lon, pos.lat, pos.lon)) : "" };
             return sobre ? R("1", "Asistencia registrada.", respuesta) : Results.Text(respuesta.ToJsonString(), "application/json");
         }

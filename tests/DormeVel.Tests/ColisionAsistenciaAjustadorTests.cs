@@ -113,6 +113,11 @@ namespace DormeVel.Tests
             string espera = d.Run("screen");
             Assert.StartsWith("EmergenciaPantallaBloque", espera);
             Assert.Contains(AbiertoEnServidor(d.Ruta), espera);
+
+            d.Run("back");
+            d.Run("drawer nav_procurador");
+            d.Run("tap imageButton_polizaVerPlz1");
+            Assert.Equal(RecursosApp.ErrorPosicionAjustador, Texto(d.Run("screen"), "EmergenciaReporteTextMapaEsperando"));
             Assert.Empty(d.Telefono.Crashes);
         }
 
