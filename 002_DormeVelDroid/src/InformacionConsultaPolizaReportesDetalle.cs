@@ -67,9 +67,7 @@ namespace DormeVel.Droid
             FindViewById<TextView>(Resource.Id.textViewAjustador).Text = RecursosApp.Ajustador;
             FindViewById<TextView>(Resource.Id.InformacionConsultaTextAjustador).Text = reporte.ajustador;
             FindViewById<TextView>(Resource.Id.textViewEstatus).Text = RecursosApp.Estatus;
-            // A claim sent without a history shows no status lines.
-            FindViewById<TextView>(Resource.Id.InformacionConsultaTextEstatus).Text =
-                string.Join("\n", (reporte.estatus ?? new System.Collections.Generic.List<EstatusSiniestro>()).Select(s => s.fecha + " " + s.estatus));
+            FindViewById<TextView>(Resource.Id.InformacionConsultaTextEstatus).Text = string.Join("\n", reporte.estatus.Select(s => s.fecha + " " + s.estatus));
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

@@ -153,11 +153,10 @@ namespace Android.App
         }
 
         public string Title { get; set; }
-        public View CustomTitle { get; private set; }
         public string Message { get { return message.Text; } }
 
         public virtual void SetMessage(string message) { this.message.Text = message; }
-        public void SetCustomTitle(View customTitleView) { CustomTitle = customTitleView; }
+        public void SetCustomTitle(View customTitleView) { }
         public void SetView(View view) { content.AddView(view, 1); }
 
         public Button GetButton(int whichButton)
@@ -267,19 +266,15 @@ namespace Android.App
     {
         public string Title { get; internal set; }
         public string Text { get; internal set; }
-        public string SubText { get; internal set; }
-        public int SmallIcon { get; internal set; }
         public bool AutoCancel { get; internal set; }
         public NotificationDefaults Defaults { get; internal set; }
         public PendingIntent ContentIntent { get; internal set; }
-        public Style NotificationStyle { get; internal set; }
 
         public abstract class Style : Java.Lang.Object { }
 
         public class BigTextStyle : Style
         {
-            public string SummaryText { get; private set; }
-            public BigTextStyle SetSummaryText(string cs) { SummaryText = cs; return this; }
+            public BigTextStyle SetSummaryText(string cs) { return this; }
         }
 
         public class Builder : Java.Lang.Object
@@ -291,9 +286,9 @@ namespace Android.App
             public Builder SetContentText(string text) { n.Text = text; return this; }
             public Builder SetContentTitle(string title) { n.Title = title; return this; }
             public Builder SetDefaults(NotificationDefaults defaults) { n.Defaults = defaults; return this; }
-            public Builder SetSmallIcon(int icon) { n.SmallIcon = icon; return this; }
-            public Builder SetStyle(Style style) { n.NotificationStyle = style; return this; }
-            public Builder SetSubText(string text) { n.SubText = text; return this; }
+            public Builder SetSmallIcon(int icon) { return this; }
+            public Builder SetStyle(Style style) { return this; }
+            public Builder SetSubText(string text) { return this; }
             public Notification Build() { return n; }
         }
     }

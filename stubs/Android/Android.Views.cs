@@ -29,8 +29,6 @@ namespace Android.Views
         public virtual float TranslationY { get; set; }
         public virtual ViewGroup.LayoutParams LayoutParameters { get; set; } = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
         public virtual IBinder WindowToken { get { return null; } }
-        public Color BackgroundColor { get; private set; }
-        public int[] Padding { get; private set; } = new int[4];
         public Animation Animation { get; private set; }
         public bool IsFocused { get; private set; }
 
@@ -38,8 +36,8 @@ namespace Android.Views
         public virtual float GetY() { return y; }
         public virtual void SetY(float y) { this.y = y; }
 
-        public virtual void SetBackgroundColor(Color color) { BackgroundColor = color; }
-        public virtual void SetPadding(int left, int top, int right, int bottom) { Padding = new[] { left, top, right, bottom }; }
+        public virtual void SetBackgroundColor(Color color) { }
+        public virtual void SetPadding(int left, int top, int right, int bottom) { }
 
         public event EventHandler Click;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
@@ -156,7 +154,6 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }

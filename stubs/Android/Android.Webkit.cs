@@ -1,5 +1,5 @@
 // Stands in for Android.Webkit of Mono.Android: a web view keeps the page it was asked to load,
-// its settings, clients and script interfaces; the device shows the page.
+// its settings and clients; the device shows the page.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -36,8 +36,6 @@ namespace Android.Webkit
 
     public class WebView : ViewGroup
     {
-        readonly Dictionary<string, Java.Lang.Object> interfaces = new Dictionary<string, Java.Lang.Object>();
-
         public WebView(Context context) : base(context) { }
 
         public string Url { get; private set; }
@@ -45,13 +43,12 @@ namespace Android.Webkit
         public virtual WebSettings Settings { get; } = new WebSettings();
         public WebChromeClient ChromeClient { get; private set; }
         public WebViewClient Client { get; private set; }
-        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces { get { return interfaces; } }
 
         // The page loads as soon as the main thread gets to it: the chrome client hears 100%.
         public virtual void LoadUrl(string url) { Url = url; Android.Runtime.Host.Current.Post(() => ChromeClient?.OnProgressChanged(this, 100)); }
         public virtual void SetWebChromeClient(WebChromeClient client) { ChromeClient = client; }
         public virtual void SetWebViewClient(WebViewClient client) { Client = client; }
-        public virtual void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { interfaces[interfaceName] = obj; }
+        public virtual void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { }
         public virtual void Destroy() { IsDestroyed = true; }
     }
 }

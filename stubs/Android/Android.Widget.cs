@@ -31,13 +31,12 @@ namespace Android.Widget
 
         public virtual string Hint { get; set; }
         public virtual float TextSize { get; set; }
-        public Color TextColor { get; private set; }
         public IOnEditorActionListener EditorActionListener { get; private set; }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
         public void SetText(int resid) { Text = Host.Current.GetString(resid); }
-        public virtual void SetTextColor(Color color) { TextColor = color; }
+        public virtual void SetTextColor(Color color) { }
 
         public virtual void SetTextSize(ComplexUnitType unit, float size)
         {
@@ -219,20 +218,11 @@ namespace Android.Widget
 
     public abstract class AbsListView : AdapterView
     {
-        readonly HashSet<int> checkedItems = new HashSet<int>();
-
         protected AbsListView(Context context) : base(context) { }
 
         public virtual ChoiceMode ChoiceMode { get; set; }
 
-        public bool IsItemChecked(int position) { return checkedItems.Contains(position); }
-
-        public virtual void SetItemChecked(int position, bool value)
-        {
-            if (ChoiceMode == ChoiceMode.None) return;
-            if (value && ChoiceMode == ChoiceMode.Single) checkedItems.Clear();
-            if (value) checkedItems.Add(position); else checkedItems.Remove(position);
-        }
+        public virtual void SetItemChecked(int position, bool value) { }
     }
 
     public class ListView : AbsListView

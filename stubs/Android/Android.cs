@@ -81,7 +81,6 @@ namespace Android.OS
     public class Bundle : Java.Lang.Object
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public IEnumerable<string> KeySet() { return values.Keys; }
         public void PutString(string key, string value) { values[key] = value; }
         public string GetString(string key) { return values.TryGetValue(key, out object v) ? v as string : null; }
     }
@@ -188,10 +187,8 @@ namespace Android.Text
     public class SpannableString : Java.Lang.Object, Java.Lang.ICharSequence
     {
         readonly string text;
-        readonly List<Java.Lang.Object> spans = new List<Java.Lang.Object>();
         public SpannableString(string source) { text = source; }
-        public IReadOnlyList<Java.Lang.Object> Spans { get { return spans; } }
-        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) { spans.Add(what); }
+        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) { }
         public override string ToString() { return text; }
     }
 
@@ -214,9 +211,7 @@ namespace Android.Text.Style
 
     public class ImageSpan : Java.Lang.Object
     {
-        public ImageSpan(Drawable drawable, SpanAlign verticalAlignment) { Drawable = drawable; VerticalAlignment = verticalAlignment; }
-        public Drawable Drawable { get; }
-        public SpanAlign VerticalAlignment { get; }
+        public ImageSpan(Drawable drawable, SpanAlign verticalAlignment) { }
     }
 }
 

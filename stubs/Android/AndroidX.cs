@@ -111,10 +111,8 @@ namespace AndroidX.AppCompat.Widget
     {
         public Toolbar(Context context) : base(context) { }
         public virtual string Title { get; set; }
-        public int TitleTextColor { get; private set; }
-        public int SubtitleTextColor { get; private set; }
-        public virtual void SetTitleTextColor(int color) { TitleTextColor = color; }
-        public virtual void SetSubtitleTextColor(int color) { SubtitleTextColor = color; }
+        public virtual void SetTitleTextColor(int color) { }
+        public virtual void SetSubtitleTextColor(int color) { }
     }
 }
 
@@ -145,7 +143,6 @@ namespace AndroidX.DrawerLayout.Widget
 
         public bool IsOpen { get; private set; }
         public virtual void AddDrawerListener(IDrawerListener listener) { listeners.Add(listener); }
-        public virtual void OpenDrawers() { IsOpen = true; }
         public virtual void CloseDrawers() { IsOpen = false; }
 
         public interface IDrawerListener { }

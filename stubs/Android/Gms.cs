@@ -37,11 +37,9 @@ namespace Android.Gms.Gcm
     public class GcmPubSub : Java.Lang.Object
     {
         static readonly GcmPubSub instance = new GcmPubSub();
-        readonly HashSet<string> topics = new HashSet<string>();
 
         public static GcmPubSub GetInstance(Context context) { return instance; }
-        public IReadOnlyCollection<string> Topics { get { lock (topics) return topics.ToList(); } }
-        public void Subscribe(string registrationToken, string topic, Bundle extras) { lock (topics) topics.Add(topic); }
+        public void Subscribe(string registrationToken, string topic, Bundle extras) { }
     }
 
     public static class GoogleCloudMessaging
@@ -145,13 +143,6 @@ namespace Android.Gms.Maps
         {
             MoveCamera(update);
             callback?.OnFinish();
-        }
-
-        // A person drags a marker to a new place.
-        public void PerformMarkerDrag(Marker marker, LatLng position)
-        {
-            marker.Position = position;
-            MarkerDragEnd?.Invoke(this, new MarkerDragEndEventArgs(marker));
         }
 
         public void SetOnCameraChangeListener(IOnCameraChangeListener listener) { cameraListener = listener; }

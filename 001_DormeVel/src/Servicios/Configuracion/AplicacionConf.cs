@@ -222,8 +222,7 @@ namespace DormeVel.Servicios.Configuracion
 			return true;
 		}
 		/// <summary>
-		/// async void: the caller cannot await it and errors from the request are not returned to
-		/// the caller.
+		/// Errors from the request reach the caller through the returned task.
 		/// </summary>
 		public async Task insertarAceptacionTerminosCondiciones()
 		{

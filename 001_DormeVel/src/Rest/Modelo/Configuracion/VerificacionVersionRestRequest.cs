@@ -1,4 +1,3 @@
-
 namespace DormeVel.Rest.Modelo.Configuracion
 {
     /// <summary>
