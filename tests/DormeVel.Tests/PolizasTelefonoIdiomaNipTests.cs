@@ -166,7 +166,8 @@ namespace DormeVel.Tests
             d.Run("tap btnGuardarEditarTelefono");
             Assert.Contains(Dialogo(R.Informacion, R.MensajeTelefonoActualizado), d.Run("screen"));
             d.Run("dialog positive");
-            Assert.Equal("987650002", new TelefonoConf(d.Ruta).obtener_telefono().NoTelefono);
+            var telefono = new TelefonoConf(d.Ruta);
+            Assert.Equal(("987650002", false), (telefono.obtener_telefono().NoTelefono, telefono.esConfirmado()));
             d.Run("tap ibtn_tel_confirmar");
             d.Run("type TxtEditarToken " + servidor.UltimoCodigo("987650002"));
             d.Run("tap btnAceptarToken");
@@ -281,6 +282,10 @@ namespace DormeVel.Tests
 
             d.Run("tap ibtn_nip_restaurar");
             d.Run("pick SeleccionarPregNIP 2");
+            d.Run("type TxtdatosPreRespNIP lima");
+            d.Run("tap btnEnviarPreguntaNIP");
+            Assert.Contains(Dialogo(R.Aviso, R.ErrorPreguntaRespuesta), d.Run("screen"));
+            d.Run("dialog positive");
             d.Run("type TxtdatosPreRespNIP Lima");
             d.Run("tap btnEnviarPreguntaNIP");
             Assert.StartsWith("ConfiguracionNipAgregar", d.Run("screen"));

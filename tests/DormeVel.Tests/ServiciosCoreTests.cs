@@ -192,39 +192,6 @@ namespace DormeVel.Tests
         }
 
         [Fact]
-        public async Task TelefonoSeConfirmaConElCodigoDelSms()
-        {
-            using var datos = new DatosTemporales();
-            var telefono = new TelefonoConf(datos.Ruta);
-
-            await telefono.agregarTelefono("987111222", uuid);
-            Assert.False(telefono.esConfirmado());
-            await telefono.confirmarToken(servidor.UltimoCodigo("987111222"), uuid);
-            Assert.True(telefono.esConfirmado());
-
-            await telefono.editarTelefono("987111333", uuid);
-            Assert.Equal(("987111333", false), (telefono.obtener_telefono().NoTelefono, telefono.esConfirmado()));
-            await telefono.solicitarToken(uuid);
-            await telefono.confirmarToken(servidor.UltimoCodigo("987111333"), uuid);
-            Assert.True(telefono.esConfirmado());
-        }
-
-        [Fact]
-        public async Task TelefonosFamiliaresSeAgreganCambianYQuitan()
-        {
-            using var datos = new DatosTemporales();
-            var familiares = new TelefonoFamiliarConf(datos.Ruta);
-            await familiares.agregarTelefonoFamiliar("911111111", uuid);
-            await familiares.agregarTelefonoFamiliar("922222222", uuid);
-            var lista = familiares.obtener_telefonos_familiares();
-
-            await familiares.editarTelefonoFamiliar(lista[0].id, "933333333", uuid);
-            await familiares.eliminarTelefonoFamiliar(lista[1].id, "922222222", uuid);
-
-            Assert.Equal("933333333", familiares.obtener_telefonos_familiares().Single().NoTelefono);
-        }
-
-        [Fact]
         public async Task EmergenciaAbreUnReporteConAjustador()
         {
             using var datos = new DatosTemporales();
