@@ -1,7 +1,6 @@
 // Stands in for Android.Webkit of Mono.Android: a web view keeps the page it was asked to load,
 // its settings and clients; the device shows the page.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
 

@@ -258,13 +258,11 @@ namespace Android.Gms.Maps.Model
     {
         public LatLng Position { get; private set; }
         public string Title { get; private set; }
-        public BitmapDescriptor Icon { get; private set; }
-        public bool IsDraggable { get; private set; }
 
         public MarkerOptions SetPosition(LatLng latlng) { Position = latlng; return this; }
         public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
-        public MarkerOptions Draggable(bool draggable) { IsDraggable = draggable; return this; }
+        public MarkerOptions SetIcon(BitmapDescriptor icon) { return this; }
+        public MarkerOptions Draggable(bool draggable) { return this; }
     }
 
     public class Marker : Java.Lang.Object
@@ -276,19 +274,14 @@ namespace Android.Gms.Maps.Model
             this.map = map;
             Position = options.Position;
             Title = options.Title;
-            Icon = options.Icon;
-            Draggable = options.IsDraggable;
         }
 
-        public LatLng Position { get; set; }
-        public string Title { get; set; }
-        public BitmapDescriptor Icon { get; }
-        public bool Draggable { get; }
+        public LatLng Position { get; }
+        public string Title { get; }
         public bool Visible { get; set; } = true;
-        public bool IsInfoWindowShown { get; private set; }
 
         public void Remove() { map.Remove(this); }
-        public void ShowInfoWindow() { IsInfoWindowShown = true; }
+        public void ShowInfoWindow() { }
     }
 }
 
