@@ -168,7 +168,7 @@ namespace DormeVel
             {
                 List<Oficinas> oficinas = this.catalogoDB.obtener_oficinas();
                 SucursalDetalles sucursal = null;
-                foreach (Oficinas oficina in oficinas)
+                foreach (Oficinas oficina in oficinas ?? new List<Oficinas>())
                 {
                     sucursal = new SucursalDetalles();
                     sucursal.direccion = oficina.direccion;
