@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DormeVel.DB;
@@ -79,6 +80,13 @@ namespace DormeVel.Tests
             Assert.Equal("1.5", Version(d.Ruta));
             Assert.Equal("0009999999", new ConfiguracionDB(d.Ruta).obtener_polizas().Single().Poliza);
             Assert.DoesNotContain(d.Telefono.Activities, a => a is SplashLoading);
+
+            // A device whose culture writes a decimal comma stores the version as the check reads it.
+            CultureInfo cultura = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+            try { new DormeVel.Catalogos(d.Ruta).guardarDBVersion(d.Ruta); }
+            finally { CultureInfo.CurrentCulture = cultura; }
+            Assert.Equal("1.5", Version(d.Ruta));
 
             File.Delete(Path.Combine(d.Ruta, "dormevel.db3"));
             d.Run("start MainActivity");

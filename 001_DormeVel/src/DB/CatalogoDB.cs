@@ -112,7 +112,7 @@ namespace DormeVel.DB
         {
             try
             {
-                string sql = "UPDATE DatabaseInfo SET Version = '" + ConfApp.DATABASE_VERSION + "' " +
+                string sql = "UPDATE DatabaseInfo SET Version = '" + Convert.ToString(ConfApp.DATABASE_VERSION, CultureInfo.InvariantCulture) + "' " +
                     "WHERE id = 1";
 
                 // The result of update is not checked here, so a null result does not raise an
