@@ -260,9 +260,10 @@ namespace DormeVel.Droid
         /// <param name="googleMap">Google map.</param>
         public async void OnMapReady(GoogleMap googleMap)
         {
+            bool mapaNuevo = this.googleMap != googleMap;
             this.googleMap = googleMap;
             googleMap.SetOnMapLoadedCallback(this);
-            if (marker == null)
+            if (marker == null || mapaNuevo)
             {
                 googleMap.Clear();
                 marker = new LatLng(UsuarioLatitude, UsuarioLonguitude);
@@ -570,9 +571,10 @@ namespace DormeVel.Droid
         /// <param name="googleMap">Google map.</param>
         public async void OnMapReady(GoogleMap googleMap)
         {
+            bool mapaNuevo = this.googleMap != googleMap;
             this.googleMap = googleMap;
             googleMap.SetOnMapLoadedCallback(this);
-            if (marker == null)
+            if (marker == null || mapaNuevo)
             {
                 googleMap.Clear();
                 marker = new LatLng(UsuarioLatitude, UsuarioLonguitude);
