@@ -100,7 +100,7 @@ namespace DormeVel.Droid
             poliza = null;
             // The receiver was registered with RegisterReceiver on the activity, not through
             // LocalBroadcastManager.
-            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(gpsLocationReceiver);
+            UnregisterReceiver(gpsLocationReceiver);
             GC.Collect();
         }
 
