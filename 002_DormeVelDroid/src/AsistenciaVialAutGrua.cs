@@ -293,7 +293,7 @@ namespace DormeVel.Droid
 
                 // With a companion, the passenger count is required; it is parsed as an integer
                 // when the request is built.
-                if (GruaAcompania.Checked && string.IsNullOrEmpty(pasaejros))
+                if (GruaAcompania.Checked && !int.TryParse(pasaejros, out _))
                 {
                     alert = new Alert().Aviso(ResX.RecursosApp.AVGruaValAcompania, this);
                     alert.Show();
