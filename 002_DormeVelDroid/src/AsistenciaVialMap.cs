@@ -81,6 +81,10 @@ namespace DormeVel.Droid
                 case MotionEventActions.PointerUp:
                     mPtrCount--;
                     break;
+                // A cancelled gesture ends every pointer at once, so it is handled as the last finger lifting.
+                case MotionEventActions.Cancel:
+                    mPtrCount = 1;
+                    goto case MotionEventActions.Up;
                 // Lifting the last finger shows the controls again and, once the count drops below
                 // one, turns scroll and rotate back on.
                 case MotionEventActions.Up:
