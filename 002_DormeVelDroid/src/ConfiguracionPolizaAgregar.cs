@@ -355,11 +355,12 @@ namespace DormeVel.Droid
 
         public void FinishAndRefresh()
         {
-            // In the deducible flow the screen sends a reload broadcast and does not call Finish.
+            // In the deducible flow the screen sends a reload broadcast and then finishes.
             if (accion == "deducible")
             {
                 Android.Content.Intent intent = new Android.Content.Intent(MainActivity.ACTION_RELOAD);
                 SendBroadcast(intent);
+                this.Finish();
                 return;
             }
             this.Finish();
