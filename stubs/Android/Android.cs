@@ -83,6 +83,8 @@ namespace Android.OS
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void PutString(string key, string value) { values[key] = value; }
         public string GetString(string key) { return values.TryGetValue(key, out object v) ? v as string : null; }
+        public void PutInt(string key, int value) { values[key] = value; }
+        public int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
     }
 
     // Posts nothing of its own, so there is nothing to remove.

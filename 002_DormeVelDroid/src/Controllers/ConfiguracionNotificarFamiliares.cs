@@ -15,8 +15,8 @@ using Newtonsoft.Json;
 namespace DormeVel.Droid.Controllers
 {
     /// <summary>
-    /// Fragment for relatives' phones to notify. The language id comes through the constructor, not
-    /// through arguments.
+    /// Fragment for relatives' phones to notify. The language id comes through the constructor and is
+    /// kept in the arguments so it survives recreation.
     /// </summary>
     public class ConfiguracionNotificarFamiliares : Fragment
 	{
@@ -25,9 +25,15 @@ namespace DormeVel.Droid.Controllers
 
         int id_idioma;
 
+		public ConfiguracionNotificarFamiliares()
+		{
+		}
 		public ConfiguracionNotificarFamiliares(int idioma)
 		{
             id_idioma = idioma;
+            var args = new Bundle();
+            args.PutInt("id_idioma", idioma);
+            Arguments = args;
 		}
 		public override void OnDestroyView()
 		{
@@ -52,6 +58,11 @@ namespace DormeVel.Droid.Controllers
 			var btn_tel_eliminar = (ImageButton)view.FindViewById(Resource.Id.ibtn_tel_eliminar_n);
 
 			main_content = (LinearLayout)view.FindViewById(Resource.Id.main_content);
+
+			if (Arguments != null)
+			{
+				id_idioma = Arguments.GetInt("id_idioma", id_idioma);
+			}
 
 			// An id outside 0 to 4 leaves the layout images unchanged; 0 and 1 both use Spanish.
 			switch (id_idioma)
