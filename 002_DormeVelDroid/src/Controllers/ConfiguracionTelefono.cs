@@ -89,7 +89,7 @@ namespace DormeVel.Droid.Controllers
 					// De-DE
 					// Botoes de idioma Aleman
 					btn_tel_agregar.SetImageBitmap(new ResizeImage().decodeImageBitmapFromResource(this.Resources, Resource.Drawable.gestionTelAgregarBtnGer, 200, 200));
-					btn_tel_editar.SetImageBitmap(new ResizeImage().decodeImageBitmapFromResource(this.Resources, Resource.Drawable.gestionTelAgregarBtnGer, 200, 100));
+					btn_tel_editar.SetImageBitmap(new ResizeImage().decodeImageBitmapFromResource(this.Resources, Resource.Drawable.gestionTelEditarBtnGer, 200, 100));
 					btn_tel_confirmar.SetImageBitmap(new ResizeImage().decodeImageBitmapFromResource(this.Resources, Resource.Drawable.gestionTelConfirmarBtnGer, 200, 100));
 					break;
 			}
