@@ -219,13 +219,16 @@ namespace DormeVel.Droid.Controllers
                 polizas = polizaConf.obtenerPolizas();
                 nPolizas = polizas.Count;
 
-                // The "see more" row appears only with more than four policies and is never hidden
-                // again here.
+                // The "see more" row appears only with more than four policies.
                 if (nPolizas > 4)
                 {
                     layoutButton.Visibility = ViewStates.Visible;
                     layoutButton.LayoutParameters.Height = 230;
                     layoutButton.SetPadding(0, 50, 0, 0);
+                }
+                else
+                {
+                    layoutButton.Visibility = ViewStates.Gone;
                 }
 
                 if (polizas.ElementAtOrDefault(0) != null)
@@ -233,11 +236,21 @@ namespace DormeVel.Droid.Controllers
                     TextViewAliasRed.Text = polizas.ElementAtOrDefault(0).Alias;
                     TextViewIncisoRed.Text = polizas.ElementAtOrDefault(0).Numero;
                 }
+                else
+                {
+                    TextViewAliasRed.Text = string.Empty;
+                    TextViewIncisoRed.Text = string.Empty;
+                }
 
                 if (polizas.ElementAtOrDefault(1) != null)
                 {
                     TextViewAliasBlue.Text = polizas.ElementAtOrDefault(1).Alias;
                     TextViewIncisoBlue.Text = polizas.ElementAtOrDefault(1).Numero;
+                }
+                else
+                {
+                    TextViewAliasBlue.Text = string.Empty;
+                    TextViewIncisoBlue.Text = string.Empty;
                 }
 
                 if (polizas.ElementAtOrDefault(2) != null)
@@ -245,11 +258,21 @@ namespace DormeVel.Droid.Controllers
                     TextViewAliasGray.Text = polizas.ElementAtOrDefault(2).Alias;
                     TextViewIncisoGray.Text = polizas.ElementAtOrDefault(2).Numero;
                 }
+                else
+                {
+                    TextViewAliasGray.Text = string.Empty;
+                    TextViewIncisoGray.Text = string.Empty;
+                }
 
                 if (polizas.ElementAtOrDefault(3) != null)
                 {
                     TextViewAliasGreen.Text = polizas.ElementAtOrDefault(3).Alias;
                     TextViewIncisoGreen.Text = polizas.ElementAtOrDefault(3).Numero;
+                }
+                else
+                {
+                    TextViewAliasGreen.Text = string.Empty;
+                    TextViewIncisoGreen.Text = string.Empty;
                 }
             }
             catch (Exception e)
