@@ -213,8 +213,12 @@ namespace DormeVel.Droid.Controllers
                 layoutButton.LayoutParameters.Height = 230;
                 layoutButton.SetPadding(0, 50, 0, 0);
             }
+            else
+            {
+                layoutButton.Visibility = ViewStates.Gone;
+            }
             // ElementAtOrDefault returns null past the end of the list, so a slot with no policy
-            // keeps its previous text instead of throwing.
+            // is cleared instead of throwing.
             if (polizas.ElementAtOrDefault(0) != null)
             {
                 // Alias on the first line and the policy number on the second.
@@ -227,6 +231,10 @@ namespace DormeVel.Droid.Controllers
                     TextViewVencimientoRed.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(0).FechaVencimiento;
                 }
             }
+            else
+            {
+                TextViewAliasRed.Text = TextViewIncisoRed.Text = TextViewVencimientoRed.Text = string.Empty;
+            }
             if (polizas.ElementAtOrDefault(1) != null)
             {
                 TextViewAliasBlue.Text = polizas.ElementAtOrDefault(1).Alias;
@@ -236,6 +244,10 @@ namespace DormeVel.Droid.Controllers
                 {
                     TextViewVencimientoBlue.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(1).FechaVencimiento;
                 }
+            }
+            else
+            {
+                TextViewAliasBlue.Text = TextViewIncisoBlue.Text = TextViewVencimientoBlue.Text = string.Empty;
             }
             if (polizas.ElementAtOrDefault(2) != null)
             {
@@ -247,6 +259,10 @@ namespace DormeVel.Droid.Controllers
                     TextViewVencimientoGray.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(2).FechaVencimiento;
                 }
             }
+            else
+            {
+                TextViewAliasGray.Text = TextViewIncisoGray.Text = TextViewVencimientoGray.Text = string.Empty;
+            }
             if (polizas.ElementAtOrDefault(3) != null)
             {
                 TextViewAliasGreen.Text = polizas.ElementAtOrDefault(3).Alias;
@@ -256,6 +272,10 @@ namespace DormeVel.Droid.Controllers
                 {
                     TextViewVencimientoGreen.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(3).FechaVencimiento;
                 }
+            }
+            else
+            {
+                TextViewAliasGreen.Text = TextViewIncisoGreen.Text = TextViewVencimientoGreen.Text = string.Empty;
             }
         }
 
