@@ -188,18 +188,17 @@ namespace DormeVel.Droid.Controllers
 
         /// <summary>
         /// Reads the stored policies and fills the four slots in list order: index 0 red, 1 blue, 2
-        /// gray, 3 green. Slots with no policy keep whatever text they already had.
+        /// gray, 3 green. Slots with no policy have their texts cleared.
         /// </summary>
         private void consultas()
         {
-            IPolizaConf polizaConf = new PolizaConf(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+            IPolizaConf polizaConf = new PolizaConf(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
 
             polizas = polizaConf.obtenerPolizas();
             nPolizas = polizas.Count;
 
-            // The "see more" row appears only with five or more policies. Nothing hides it again
-            // if the count later drops, because OnCreateView is the only place that sets it to
-            // Gone.
+            // The "see more" row appears only with five or more policies and is hidden again
+            // if the count later drops.
             if (nPolizas > 4)
             {
                 layoutButton.Visibility = ViewStates.Visible;
@@ -207,6 +206,10 @@ namespace DormeVel.Droid.Controllers
                 // different density.
                 layoutButton.LayoutParameters.Height = 230;
                 layoutButton.SetPadding(0, 50, 0, 0);
+            }
+            else
+            {
+                layoutButton.Visibility = ViewStates.Gone;
             }
 
             if (polizas.ElementAtOrDefault(0) != null)
@@ -222,6 +225,12 @@ namespace DormeVel.Droid.Controllers
                     TextViewVencimientoRed.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(0).FechaVencimiento;
                 }
             }
+            else
+            {
+                TextViewAliasRed.Text = string.Empty;
+                TextViewIncisoRed.Text = string.Empty;
+                TextViewVencimientoRed.Text = string.Empty;
+            }
 
             if (polizas.ElementAtOrDefault(1) != null)
             {
@@ -233,6 +242,12 @@ namespace DormeVel.Droid.Controllers
                 {
                     TextViewVencimientoBlue.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(1).FechaVencimiento;
                 }
+            }
+            else
+            {
+                TextViewAliasBlue.Text = string.Empty;
+                TextViewIncisoBlue.Text = string.Empty;
+                TextViewVencimientoBlue.Text = string.Empty;
             }
 
             if (polizas.ElementAtOrDefault(2) != null)
@@ -246,6 +261,12 @@ namespace DormeVel.Droid.Controllers
                     TextViewVencimientoGray.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(2).FechaVencimiento;
                 }
             }
+            else
+            {
+                TextViewAliasGray.Text = string.Empty;
+                TextViewIncisoGray.Text = string.Empty;
+                TextViewVencimientoGray.Text = string.Empty;
+            }
 
             if (polizas.ElementAtOrDefault(3) != null)
             {
@@ -257,6 +278,12 @@ namespace DormeVel.Droid.Controllers
                 {
                     TextViewVencimientoGreen.Text = RecursosApp.RenovacionPolizasFechaVence + " " + polizas.ElementAtOrDefault(3).FechaVencimiento;
                 }
+            }
+            else
+            {
+                TextViewAliasGreen.Text = string.Empty;
+                TextViewIncisoGreen.Text = string.Empty;
+                TextViewVencimientoGreen.Text = string.Empty;
             }
         }
 
@@ -352,7 +379,7 @@ namespace DormeVel.Droid.Controllers
             progress.loading();
             try
             {
-                var telvanex = new Servicios.Telvanex(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+                var telvanex = new Servicios.Telvanex(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
                 // Queries the tracking service by policy number and inciso. The result and the
                 // policy are passed to the detail screen as JSON strings in intent extras.
                 var geolocalizacion = await telvanex.consultaGeolocalizacion(poliza.Numero, poliza.Inciso);
