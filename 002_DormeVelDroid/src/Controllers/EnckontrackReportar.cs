@@ -238,7 +238,7 @@ namespace DormeVel.Droid.Controllers
                 UsuarioLocation();
                 // A coordinate within 1e-8 of zero counts as unset; the report button appears only
                 // with a non-zero centre and a loaded map.
-                if (Math.Abs(marker.Latitude) > 0.00000001 && Math.Abs(marker.Longitude) > 0.00000001 && MapaListo == true)
+                if (marker != null && Math.Abs(marker.Latitude) > 0.00000001 && Math.Abs(marker.Longitude) > 0.00000001 && MapaListo == true)
                 {
                     BtnPosicion.Visibility = ViewStates.Gone;
                     BtnReportar.Visibility = ViewStates.Visible;
@@ -251,11 +251,12 @@ namespace DormeVel.Droid.Controllers
 
         public async void OnMapReady(GoogleMap googleMap)
         {
+            bool mapaNuevo = this.googleMap != googleMap;
             this.googleMap = googleMap;
             googleMap.SetOnMapLoadedCallback(this);
-            // Map setup runs once; while marker is set, later callbacks only store the map
-            // reference.
-            if (marker == null)
+            // Map setup runs once per map instance; while marker is set, later callbacks on the
+            // same map only store the map reference.
+            if (marker == null || mapaNuevo)
             {
                 googleMap.Clear();
                 marker = new LatLng(UsuarioLatitude, UsuarioLonguitude);
@@ -319,7 +320,7 @@ namespace DormeVel.Droid.Controllers
         {
             // && binds tighter than ||: the position is refetched when both coordinates are zero
             // or the map has not loaded yet.
-            if (Math.Abs(marker.Latitude) < 0.00000001 && Math.Abs(marker.Longitude) < 0.00000001 || MapaListo==false)
+            if (marker == null || Math.Abs(marker.Latitude) < 0.00000001 && Math.Abs(marker.Longitude) < 0.00000001 || MapaListo==false)
             {
                 bool isOnline = validaciones.existeInternet();
                 if (!isOnline)
@@ -335,7 +336,7 @@ namespace DormeVel.Droid.Controllers
                 // user returns from GPS settings.
                 noLat = false;
                 UsuarioLocation();
-                if (Math.Abs(marker.Latitude) > 0.00000001 && Math.Abs(marker.Longitude) > 0.00000001 && MapaListo == true)
+                if (marker != null && Math.Abs(marker.Latitude) > 0.00000001 && Math.Abs(marker.Longitude) > 0.00000001 && MapaListo == true)
                 {
                     BtnPosicion.Visibility = ViewStates.Gone;
                     BtnReportar.Visibility = ViewStates.Visible;
