@@ -412,7 +412,7 @@ namespace DormeVel.Droid.Controllers
         public override void OnDestroyView()
         {
             base.OnDestroyView();
-            asistencia_content.RemoveAllViews();
+            asistencia_content?.RemoveAllViews();
             view = null;
             System.GC.Collect();
         }
