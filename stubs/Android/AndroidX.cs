@@ -166,6 +166,7 @@ namespace AndroidX.Fragment.App
         public Android.Content.Res.Resources Resources { get { return Activity.Resources; } }
         public View View { get; internal set; }
         public Bundle Arguments { get; set; }
+        public bool IsAdded { get { return Activity != null && !Activity.IsFinishing; } }
         public FragmentManager ChildFragmentManager { get { return childManager ?? (childManager = new FragmentManager(Activity, this)); } }
         public bool IsMenuVisible { get; private set; } = true;
         public virtual bool UserVisibleHint { get; set; } = true;

@@ -929,6 +929,10 @@ namespace DormeVel.Droid.Controllers
             progressBar.Visibility = ViewStates.Visible;
             relativeContent.Visibility = ViewStates.Invisible;
             imageBitmap = await imageFromURL.GetImageBitmapFromUrl(ConfApp.URL_IMAGE_NOCIRCULA);
+            if (!IsAdded)
+            {
+                return;
+            }
             if (imageBitmap == null)
             {
                 relativeContent.Visibility = ViewStates.Visible;
@@ -1035,6 +1039,10 @@ namespace DormeVel.Droid.Controllers
             progressBar.Visibility = ViewStates.Visible;
             relativeContent.Visibility = ViewStates.Invisible;
             imageBitmap = await imageFromURL.GetImageBitmapFromUrl(ConfApp.URL_IMAGE_COBERTURAS);
+            if (!IsAdded)
+            {
+                return;
+            }
             if (imageBitmap == null)
             {
                 relativeContent.Visibility = ViewStates.Visible;
