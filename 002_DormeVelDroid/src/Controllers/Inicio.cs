@@ -35,12 +35,19 @@ namespace DormeVel.Droid.Controllers
         private Intent intent;
 
         /// <summary>
-        /// Takes the language id as a constructor argument; the id is not saved in the fragment's
+        /// Takes the language id as a constructor argument; the id is also saved in the fragment's
         /// arguments.
         /// </summary>
         public Inicio(int idioma)
         {
             this.idIdioma = idioma;
+            Bundle args = new Bundle();
+            args.PutInt("idIdioma", idioma);
+            Arguments = args;
+        }
+
+        public Inicio()
+        {
         }
         /// <summary>
         /// Empties main_content and drops the view so the next OnCreateView inflates a new layout.
@@ -56,6 +63,10 @@ namespace DormeVel.Droid.Controllers
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             float dpiVar = Resources.DisplayMetrics.Density;
+            if (Arguments != null)
+            {
+                idIdioma = Arguments.GetInt("idIdioma", idIdioma);
+            }
 
             // The view is reused if it is still held, but the click handlers below are attached
             // again on every call.
