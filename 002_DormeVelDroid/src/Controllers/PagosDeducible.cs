@@ -33,7 +33,7 @@ namespace DormeVel.Droid.Controllers
         private TextView TextViewAliasGreen, TextViewIncisoGreen;
         private View view;
 
-        private List<Poliza> polizas;
+        private List<Poliza> polizas = new List<Poliza>();
         private Validaciones validaciones;
         private Intent intent;
 
@@ -200,13 +200,22 @@ namespace DormeVel.Droid.Controllers
                     layoutButton.LayoutParameters.Height = 230;
                     layoutButton.SetPadding(0, 50, 0, 0);
                 }
+                else
+                {
+                    layoutButton.Visibility = Android.Views.ViewStates.Gone;
+                }
 
                 // ElementAtOrDefault returns null past the end of the list, so slots without a
-                // policy keep their layout text.
+                // policy are cleared.
                 if (polizas.ElementAtOrDefault(0) != null)
                 {
                     TextViewAliasRed.Text = polizas.ElementAtOrDefault(0).Alias;
                     TextViewIncisoRed.Text = polizas.ElementAtOrDefault(0).Numero;
+                }
+                else
+                {
+                    TextViewAliasRed.Text = string.Empty;
+                    TextViewIncisoRed.Text = string.Empty;
                 }
 
                 if (polizas.ElementAtOrDefault(1) != null)
@@ -214,17 +223,32 @@ namespace DormeVel.Droid.Controllers
                     TextViewAliasBlue.Text = polizas.ElementAtOrDefault(1).Alias;
                     TextViewIncisoBlue.Text = polizas.ElementAtOrDefault(1).Numero;
                 }
+                else
+                {
+                    TextViewAliasBlue.Text = string.Empty;
+                    TextViewIncisoBlue.Text = string.Empty;
+                }
 
                 if (polizas.ElementAtOrDefault(2) != null)
                 {
                     TextViewAliasGray.Text = polizas.ElementAtOrDefault(2).Alias;
                     TextViewIncisoGray.Text = polizas.ElementAtOrDefault(2).Numero;
                 }
+                else
+                {
+                    TextViewAliasGray.Text = string.Empty;
+                    TextViewIncisoGray.Text = string.Empty;
+                }
 
                 if (polizas.ElementAtOrDefault(3) != null)
                 {
                     TextViewAliasGreen.Text = polizas.ElementAtOrDefault(3).Alias;
                     TextViewIncisoGreen.Text = polizas.ElementAtOrDefault(3).Numero;
+                }
+                else
+                {
+                    TextViewAliasGreen.Text = string.Empty;
+                    TextViewIncisoGreen.Text = string.Empty;
                 }
             }
             catch (System.Exception)
