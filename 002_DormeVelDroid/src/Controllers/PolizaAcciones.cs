@@ -12,7 +12,7 @@ namespace DormeVel.Droid.Controllers
 {
 
      /// <summary>
-     /// Has no SetContentView, so FindViewById returns null and the toolbar calls would throw.
+     /// Has no SetContentView, so FindViewById returns null and the toolbar calls are skipped.
      /// </summary>
      [Activity(Label = "", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class PolizaAcciones : AppCompatActivity
@@ -25,9 +25,9 @@ namespace DormeVel.Droid.Controllers
             base.OnCreate(savedInstanceState);
             pref = new PrefManager(this);
             AndroidX.AppCompat.Widget.Toolbar toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
-            toolbar.SetTitleTextColor(Android.Graphics.Color.ParseColor("#910580"));
-            toolbar.SetSubtitleTextColor(Android.Graphics.Color.ParseColor("#910580"));
-            toolbar.SetBackgroundColor(Android.Graphics.Color.White);
+            toolbar?.SetTitleTextColor(Android.Graphics.Color.ParseColor("#910580"));
+            toolbar?.SetSubtitleTextColor(Android.Graphics.Color.ParseColor("#910580"));
+            toolbar?.SetBackgroundColor(Android.Graphics.Color.White);
         }
 
         /// <summary>
