@@ -241,6 +241,12 @@ namespace DormeVel.Droid
         /// </summary>
         private async void reportarRobo(DormeVel.Modelo.Configuracion.Poliza plz)
         {
+            //Actualizamos la ubicacion; sin ubicacion no se envia el reporte
+            UsuarioLocation();
+            if (UsuarioLatitude == 0 && UsuarioLonguitude == 0)
+            {
+                return;
+            }
             AlertLoading progress = new AlertLoading(this);
             progress.loading();
             try
