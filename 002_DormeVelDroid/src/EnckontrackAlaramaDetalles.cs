@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Android.App;
 using Android.Widget;
 using Android.OS;
@@ -72,7 +73,7 @@ namespace DormeVel.Droid
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
             // The "object" extra must hold a Velocidad; latitude and longitude must parse as
-            // doubles in the device culture or OnCreate throws.
+            // doubles in the invariant culture or OnCreate throws.
             Velocidad data = JsonConvert.DeserializeObject<Velocidad>(json);
             TextView velocidad = FindViewById<TextView>(Resource.Id.tvVelocidad);
             TextView fecha = FindViewById<TextView>(Resource.Id.tvFecha);
@@ -80,8 +81,8 @@ namespace DormeVel.Droid
             velocidad.Text = data.velocidad;
             fecha.Text = data.fecha + " - " + data.hora;
 
-            UbicacionLatitude = Double.Parse(data.latitud);
-            UbicacionLonguitude = Double.Parse(data.longitud);
+            UbicacionLatitude = Double.Parse(data.latitud, CultureInfo.InvariantCulture);
+            UbicacionLonguitude = Double.Parse(data.longitud, CultureInfo.InvariantCulture);
             UbicacionTitulo = data.velocidad;
 
             AndroidX.Fragment.App.FragmentManager fm = SupportFragmentManager;
