@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.App;
 using Android.Widget;
 using Android.OS;
@@ -96,17 +97,17 @@ namespace DormeVel.Droid
         {
             // The camera centres on the first detection at zoom 14; later points can fall outside
             // that view.
-            LatLng ubi = new LatLng(double.Parse(geoLocalizacion[0].latitud), double.Parse(geoLocalizacion[0].longitud));
+            LatLng ubi = new LatLng(double.Parse(geoLocalizacion[0].latitud, CultureInfo.InvariantCulture), double.Parse(geoLocalizacion[0].longitud, CultureInfo.InvariantCulture));
 
             googleMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(ubi, 14));
 
-            // Each coordinate is parsed with the device culture; one bad value stops the loop and
+            // Each coordinate is parsed with the invariant culture; one bad value stops the loop and
             // drops the remaining markers.
             foreach (Geolocalizacion item in geoLocalizacion)
             {
                 googleMap.AddMarker(
                    new MarkerOptions()
-                       .SetPosition(new LatLng(double.Parse(item.latitud), double.Parse(item.longitud)))
+                       .SetPosition(new LatLng(double.Parse(item.latitud, CultureInfo.InvariantCulture), double.Parse(item.longitud, CultureInfo.InvariantCulture)))
                        .SetTitle(item.fecha + " - " + item.hora));
             }
         }
