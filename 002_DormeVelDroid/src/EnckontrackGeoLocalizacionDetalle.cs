@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Android.App;
 using Android.Widget;
 using Android.OS;
@@ -78,11 +79,11 @@ namespace DormeVel.Droid
 
 
             // The extra must hold one Geolocalizacion whose coordinates parse as doubles in the
-            // device culture, otherwise OnCreate throws.
+            // invariant culture, otherwise OnCreate throws.
             Geolocalizacion data = JsonConvert.DeserializeObject<Geolocalizacion>(json);
 
-            UbicacionLatitude = Double.Parse(data.latitud);
-            UbicacionLonguitude = Double.Parse(data.longitud);
+            UbicacionLatitude = Double.Parse(data.latitud, CultureInfo.InvariantCulture);
+            UbicacionLonguitude = Double.Parse(data.longitud, CultureInfo.InvariantCulture);
 
             
             UbicacionTitulo = data.fecha + " " + data.hora;
