@@ -15,9 +15,9 @@ namespace DormeVel.Droid
         const string strGoogleApiKey = "YOUR_GOOGLE_API_KEY";
         static readonly string strGeoCodingUrl = (System.Environment.GetEnvironmentVariable("DORMEVEL_MAPS_URL") ?? "https://maps.googleapis.com") + "/maps/api/geocode/json";
         /// <summary>
-        /// The builder is created once per instance and appended to on every call. A second
-        /// Direccion call on the same instance therefore appends a second query string to the
-        /// first.
+        /// The builder is created once per instance and reset to the base URL on every call. A
+        /// second Direccion call on the same instance therefore builds its query string from the
+        /// base URL alone.
         /// </summary>
         StringBuilder stringBuilder;
         GeoCodeJSONClass objGeoCodeJSONClass;
@@ -38,6 +38,7 @@ namespace DormeVel.Droid
                 return direccion;
             }
             // Example: lat "-12.05", lon "-77.04" gives ?latlng=-12.05,-77.04&key=… .
+            stringBuilder.Clear().Append(strGeoCodingUrl);
             stringBuilder.Append("?latlng=").Append(lat + "," + lon).Append("&key=" + strGoogleApiKey);
             DownloadString ds = new DownloadString();
             string geoString = await ds.fnDownloadString(stringBuilder.ToString());
