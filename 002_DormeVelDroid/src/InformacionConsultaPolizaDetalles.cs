@@ -151,9 +151,8 @@ namespace DormeVel.Droid
             scrollView = FindViewById<ScrollView>(Resource.Id.informacionConsultaScrollView);
 
             refresher = FindViewById<SwipeRefreshLayout>(Resource.Id.detallePolizaRefresher);
-            // The scroll view is hidden while refreshing. Only a successful reload makes it
-            // visible again, so after a failed refresh it stays invisible until the activity is
-            // recreated.
+            // The scroll view is hidden while refreshing. The reload makes it visible again
+            // whether it succeeds or fails.
             refresher.Refresh += delegate
             {
                 scrollView.Visibility = Android.Views.ViewStates.Invisible;
@@ -250,13 +249,11 @@ namespace DormeVel.Droid
                 InformacionConsultaTextVigencia.Text = res.FechaContrato;
                 InformacionConsultaTextFin.Text = res.FechaExpiracion;
                 InformacionConsultaTextModelo.Text = res.Modelo;
-                // This value is overwritten a few lines down with a single space, so after a
-                // refresh the vehicle description always shows blank.
+                // After a refresh the vehicle description is built from the brand and year.
                 InformacionConsultaTextDescripcionVehiculo.Text = res.Marca + res.Anio;
                 InformacionConsultaTextPlacas.Text = res.Placas;
                 InformacionConsultaTextVIN.Text = res.VIN;
                 InformacionConsultaTextAsegurado.Text = res.NombreAsegurado;
-                InformacionConsultaTextDescripcionVehiculo.Text = " ";
                 InformacionConsultaTextFechaActualizacion.Text = res.FechaActualizacion;
 
                 // The spinner is stopped in every branch. Leaving any branch without this would
@@ -269,11 +266,13 @@ namespace DormeVel.Droid
             {
                 new Alert().Aviso(se.Message, this).Show();
                 refresher.Refreshing = false;
+                scrollView.Visibility = Android.Views.ViewStates.Visible;
             }
             catch (Exception)
             {
                 new Alert().Aviso(ConfApp.MSJ_GENERICO(RecursosApp.MensajeConsultarDetallePoliza), this).Show();
                 refresher.Refreshing = false;
+                scrollView.Visibility = Android.Views.ViewStates.Visible;
             }
 
         }

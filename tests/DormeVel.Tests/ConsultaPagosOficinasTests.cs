@@ -58,7 +58,9 @@ namespace DormeVel.Tests
             Assert.Contains("InformacionConsultaTextVIN TextView \"3VWFE21C04M012345\"", detalle);
             string fecha = detalle.Split('\n').Single(l => l.Contains("InformacionConsultaTextFechaActualizacion"));
             Thread.Sleep(1100);
-            Assert.DoesNotContain(fecha, Pasos(d, "swipe detallePolizaRefresher"));
+            string refrescado = Pasos(d, "swipe detallePolizaRefresher");
+            Assert.DoesNotContain(fecha, refrescado);
+            Assert.Contains("InformacionConsultaTextDescripcionVehiculo TextView \"VOLKSWAGEN2020\"", refrescado);
             Assert.Contains("coberturasListView ListView [0 \"1.- DAÑOS MATERIALES · VALOR COMERCIAL · 5%\",1", Pasos(d, "tap tarjetaCoberturasBtn"));
             Assert.Contains("InformacionConsultaTextEstado TextView \"PAGADO\"", Pasos(d, "back", "tap tarjetaRecibosBtn", "pick infoDetalleRecibosListView 0"));
             Assert.Contains("reportesListView ListView [0 \"R2026000118 · COLISIÓN\",1 \"R2026000377 · CRISTALES\"]", Pasos(d, "back", "back", "tap tarjetaReportesBtn"));
