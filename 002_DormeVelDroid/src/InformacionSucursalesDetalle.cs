@@ -61,6 +61,7 @@ namespace DormeVel.Droid
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            UnregisterReceiver(gpsLocationReceiver);
             mainP.RemoveAllViews();
             GC.Collect();
         }
@@ -106,11 +107,11 @@ namespace DormeVel.Droid
             String data = this.Intent.GetStringExtra("object");
             SucursalDetalles sucursal = JsonConvert.DeserializeObject<SucursalDetalles>(data);
 
-            // Double.Parse uses the device culture, so coordinates with a dot decimal separator
-            // can fail on locales that use a comma; the list screen only filters empty or "null"
+            // Coordinates are parsed with the invariant culture, since they use a dot decimal
+            // separator; the list screen only filters empty or "null"
             // values.
-            UbicacionLatitude = Double.Parse(sucursal.latitud);
-            UbicacionLonguitude = Double.Parse(sucursal.longitud);
+            UbicacionLatitude = Double.Parse(sucursal.latitud, System.Globalization.CultureInfo.InvariantCulture);
+            UbicacionLonguitude = Double.Parse(sucursal.longitud, System.Globalization.CultureInfo.InvariantCulture);
 
             TextView nombre = (TextView)FindViewById(Resource.Id.tvNombre);
             TextView direccion = (TextView)FindViewById(Resource.Id.tvDireccion);
