@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Android.App;
 using Android.Content;
@@ -83,10 +84,10 @@ namespace DormeVel.Droid
             txt_titulo.Text = lugar.nombre;
             txt_direccion.Text = lugar.zona;
             txt_telefono.Text = lugar.detalle.telefono;
-            // double.Parse follows the device culture, so where the culture uses a comma as the
-            // decimal separator a value such as "19.43" may not parse as intended.
-            UbicacionLatitude = double.Parse(lugar.latitud);
-            UbicacionLonguitude = double.Parse(lugar.longitud);
+            // The coordinates are parsed with the invariant culture, so a value such as "19.43"
+            // reads the same whatever the device culture.
+            UbicacionLatitude = double.Parse(lugar.latitud, CultureInfo.InvariantCulture);
+            UbicacionLonguitude = double.Parse(lugar.longitud, CultureInfo.InvariantCulture);
             UbicacionTitulo = lugar.nombre;
 
             var btnComoLlegar = FindViewById<Button>(Resource.Id.button1);
@@ -100,13 +101,13 @@ namespace DormeVel.Droid
                 // destination is sent as q=.
                 if(validaciones.isPermissionGps() == PermissionVal.Exitoso && UsuarioLatitude != 0)
                 {
-                    // ToString uses the current culture, so a comma decimal separator would
-                    // corrupt the comma that separates latitude from longitude.
-                    geoUri = "http://maps.google.com/maps?saddr=" + UsuarioLatitude.ToString() + "," + UsuarioLonguitude.ToString() + "&daddr=" + UbicacionLatitude.ToString() + "," + UbicacionLonguitude.ToString();
+                    // ToString uses the invariant culture, so the decimal separator never clashes
+                    // with the comma that separates latitude from longitude.
+                    geoUri = "http://maps.google.com/maps?saddr=" + UsuarioLatitude.ToString(CultureInfo.InvariantCulture) + "," + UsuarioLonguitude.ToString(CultureInfo.InvariantCulture) + "&daddr=" + UbicacionLatitude.ToString(CultureInfo.InvariantCulture) + "," + UbicacionLonguitude.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    geoUri = "http://maps.google.com/maps?q=" + UbicacionLatitude.ToString() + "," + UbicacionLonguitude.ToString();
+                    geoUri = "http://maps.google.com/maps?q=" + UbicacionLatitude.ToString(CultureInfo.InvariantCulture) + "," + UbicacionLonguitude.ToString(CultureInfo.InvariantCulture);
                 }
 
                 Intent mapIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(geoUri));
@@ -166,7 +167,15 @@ namespace DormeVel.Droid
                 new Alert().Aviso(ConfApp.MSJ_GENERICO(RecursosApp.MensajeNoLugar), this).Show();
                 return;
             }
-            Android.Locations.Location lastKnownLocation = locationManager.GetLastKnownLocation(Android.Locations.LocationManager.NetworkProvider);
+            Android.Locations.Location lastKnownLocation;
+            try
+            {
+                lastKnownLocation = locationManager.GetLastKnownLocation(Android.Locations.LocationManager.NetworkProvider);
+            }
+            catch (Java.Lang.SecurityException)
+            {
+                return;
+            }
             // The last known fix can be null on a device that has no cached position.
             if(lastKnownLocation == null)
             {

@@ -12,6 +12,8 @@ namespace Java.Lang
 
     public interface ICharSequence { }
 
+    public class SecurityException : Exception { }
+
     public sealed class String : Object, ICharSequence
     {
         readonly string value;
