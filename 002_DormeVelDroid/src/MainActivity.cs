@@ -401,7 +401,7 @@ namespace DormeVel.Droid
             mainBroadcast = new MainBroadcast(this);
             // Registered as not exported, so this receiver gets only ACTION_PUSH broadcasts sent
             // from within the app.
-            RegisterReceiver(mainBroadcast, new IntentFilter(ACTION_PUSH), ActivityFlags.ReceiverNotExported);
+            RegisterReceiver(mainBroadcast, new IntentFilter(ACTION_PUSH), ReceiverFlags.NotExported);
             this.isLoadingApp = true;
             dataBase();
         }
@@ -964,14 +964,23 @@ namespace DormeVel.Droid
                 int mF = this.disHeight + 1;
                 SlideToDown(mF);
                 IPolizaDetalle polizaDetalleSvc = new PolizaDetalle(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
-                Siniestro sinestroNuevo = await polizaDetalleSvc.consultaSiniestroAbierto(poliza, inciso);
+                Siniestro sinestroNuevo;
+                try
+                {
+                    sinestroNuevo = await polizaDetalleSvc.consultaSiniestroAbierto(poliza, inciso);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 this.mapaEm.limiparMapar();
                 await Task.Delay(100);
                 this.mapaEm.posicionUsuario();
-                this.EmergenciaReporte(sinestro);
+                this.EmergenciaReporte(sinestroNuevo);
                 if (!this.statusVentana)
                 {
                     this.SlideToAbove();
+                    lastPetAjustador = DateTime.Now.Subtract(TimeSpan.FromSeconds(secSeguirAjustador));
                     this.buscarAjustador(poliza, inciso, sinestroNuevo);
                 }
             }

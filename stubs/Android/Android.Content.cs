@@ -84,7 +84,6 @@ namespace Android.Content
     public enum ActivityFlags
     {
         GrantWriteUriPermission = 0x2,
-        ReceiverNotExported = 0x4,
         NoAnimation = 0x10000,
         ClearTop = 0x4000000,
         NewTask = 0x10000000,
