@@ -375,7 +375,7 @@ namespace DormeVel.Droid
             if (version != null)
             {
 
-                if (version.actualizar.Equals("true"))
+                if ("true".Equals(version.actualizar))
                 {
                     Intent i = new Intent(appCompatActivity, typeof(PantallaBloqueo));
                     i.PutExtra("mensaje", version.mensaje);
