@@ -46,9 +46,9 @@ namespace DormeVel.Droid
 
             intent.AddFlags(ActivityFlags.ClearTop);
 
-            // Request code 0 with OneShot: the PendingIntent can be sent only once, and every
-            // notification shares this same request code.
-            var pendingIntent = PendingIntent.GetActivity(this, 0 , intent, PendingIntentFlags.OneShot);
+            // Request code is the notification id with OneShot: each notification gets its own
+            // PendingIntent, and UpdateCurrent refreshes the extras if an id repeats.
+            var pendingIntent = PendingIntent.GetActivity(this, notificationId, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
 
             Notification.BigTextStyle expandedStyle = new Notification.BigTextStyle();

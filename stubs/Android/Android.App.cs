@@ -247,7 +247,7 @@ namespace Android.App
     public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4 }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000 }
+    public enum PendingIntentFlags { UpdateCurrent = 0x8000000, OneShot = 0x40000000 }
 
     public class PendingIntent : Java.Lang.Object
     {
