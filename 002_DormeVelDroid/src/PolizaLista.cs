@@ -249,8 +249,9 @@ namespace DormeVel.Droid
                     {
                         accionEliminarPoliza(objPoliza);
                     });
-                    // The loading dialog is not dismissed on this path, nor on the editar,
-                    // deteccion, ajustador or return branches.
+                    // The loading dialog is not dismissed on the editar, deteccion or return
+                    // branches.
+                    await progress.Dismiss();
                     dlg.Show();
                 }
                 else if (accion == "detalle")
@@ -324,6 +325,7 @@ namespace DormeVel.Droid
                 {
                     // evaluarAjustadior is async void and is not awaited, so its errors are shown
                     // by its own handlers, not by the catch blocks here.
+                    await progress.Dismiss();
                     evaluarAjustadior(objPoliza);
                 }
                 else if (accion == "colision")
