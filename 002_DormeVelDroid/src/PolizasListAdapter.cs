@@ -56,11 +56,11 @@ namespace DormeVel.Droid
 
             textView_Alias.Text = polizas[position].Alias;
             textView_Numero.Text = polizas[position].Numero;
-            // Hiding the date when it is empty is never undone on a recycled view, so a later row
-            // with a date can keep the field hidden.
+            // The date is hidden when it is empty and shown again otherwise, since views are recycled.
             if (!string.IsNullOrEmpty(polizas[position].FechaVencimiento))
             {
                 textView_FechaVencimiento.Text = polizas[position].FechaVencimiento;
+                textView_FechaVencimiento.Visibility = Android.Views.ViewStates.Visible;
             }
             else
             {
