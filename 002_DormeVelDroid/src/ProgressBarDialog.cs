@@ -89,6 +89,11 @@ namespace DormeVel.Droid
             RegisterReceiver(firstReceiver, new IntentFilter(ACTION_CLOSE), ActivityFlags.GrantWriteUriPermission);
             progressIsRun = true;
         }
+        protected override void OnDestroy()
+        {
+            UnregisterReceiver(firstReceiver);
+            base.OnDestroy();
+        }
         public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
             base.OnKeyDown(keyCode, e);
