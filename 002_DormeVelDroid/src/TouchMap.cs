@@ -89,6 +89,12 @@ namespace DormeVel.Droid{
 					case MotionEventActions.PointerUp:
 						mPtrCount--;
 						break;
+					case MotionEventActions.Cancel:
+						// A cancelled gesture sends no up events, so the count starts again from zero.
+						mPtrCount = 0;
+						map.UiSettings.RotateGesturesEnabled = true;
+						map.UiSettings.ScrollGesturesEnabled = true;
+						break;
 					case MotionEventActions.Up:
 						mPtrCount--;
 						// After the last finger lifts, panning and rotation are enabled again.
