@@ -110,6 +110,10 @@ namespace DormeVel.Droid.Utils
                         mPrimSecStartTouchDistance = distance(e, 0, 1);
                     }
                     break;
+                case MotionEventActions.Cancel:
+                    // A cancelled gesture ends every pointer, so it is handled as the last finger up.
+                    mPtrCount = 1;
+                    goto case MotionEventActions.Up;
                 case MotionEventActions.PointerUp:
                 case MotionEventActions.Up:
                     mPtrCount--;
