@@ -289,14 +289,9 @@ namespace DormeVel.Droid
                 if (ContextCompat.CheckSelfPermission(activity, Android.Manifest.Permission.AccessFineLocation) != global::Android.Content.PM.Permission.Granted || ContextCompat.CheckSelfPermission(activity, Android.Manifest.Permission.WriteExternalStorage) != global::Android.Content.PM.Permission.Granted
                                                                                                                  || ContextCompat.CheckSelfPermission(activity, Android.Manifest.Permission.CallPhone) != global::Android.Content.PM.Permission.Granted)
                 {
-                    // A request is made only when Android reports a rationale should be shown; on
-                    // a first-ever request that is false, so nothing is asked.
-                    if (activity.ShouldShowRequestPermissionRationale(Android.Manifest.Permission.CallPhone) ||
-                        activity.ShouldShowRequestPermissionRationale(Android.Manifest.Permission.AccessFineLocation) ||
-                            activity.ShouldShowRequestPermissionRationale(Android.Manifest.Permission.WriteExternalStorage))
-                    {
-                        activity.RequestPermissions(PermissionsLocation, validation_gps);
-                    }
+                    // A request is made whether or not Android reports a rationale should be
+                    // shown; on a first-ever request that is false.
+                    activity.RequestPermissions(PermissionsLocation, validation_gps);
 
                     if (activity.ShouldShowRequestPermissionRationale(Android.Manifest.Permission.WriteExternalStorage))
                     {
