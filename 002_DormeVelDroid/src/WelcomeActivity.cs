@@ -308,9 +308,14 @@ namespace DormeVel.Droid
         {
             Android.Views.View view;
             int id_idioma;
+            public WelcomeSlide1()
+            {
+            }
             public WelcomeSlide1(int idioma)
             {
                 id_idioma = idioma;
+                Arguments = new Bundle();
+                Arguments.PutInt("id_idioma", idioma);
             }
             public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
             {
@@ -328,7 +333,7 @@ namespace DormeVel.Droid
                 TextView primeraL = (TextView)view.FindViewById(Resource.Id.lblTitle);
                 TextView segundaL = (TextView)view.FindViewById(Resource.Id.lblDescription);
                 //Cargamos lenguajes
-                switch (id_idioma)
+                switch (Arguments?.GetInt("id_idioma", id_idioma) ?? id_idioma)
                 {
                     //Español
                     case 1:
@@ -361,9 +366,14 @@ namespace DormeVel.Droid
         {
             Android.Views.View view;
             readonly int id_idioma;
+            public WelcomeSlide2()
+            {
+            }
             public WelcomeSlide2(int idioma)
             {
                 id_idioma = idioma;
+                Arguments = new Bundle();
+                Arguments.PutInt("id_idioma", idioma);
             }
 
             public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -380,7 +390,7 @@ namespace DormeVel.Droid
                 TextView segundaL = (TextView)view.FindViewById(Resource.Id.lblDescription);
                 TextView tercerL = (TextView)view.FindViewById(Resource.Id.lblDescription2);
                 //Cargamos Lenguajes
-                switch (id_idioma)
+                switch (Arguments?.GetInt("id_idioma", id_idioma) ?? id_idioma)
                 {
                     //Español
                     case 1:
@@ -416,9 +426,14 @@ namespace DormeVel.Droid
         {
             Android.Views.View view;
             readonly int id_idioma;
+            public WelcomeSlide3()
+            {
+            }
             public WelcomeSlide3(int idioma)
             {
                 id_idioma = idioma;
+                Arguments = new Bundle();
+                Arguments.PutInt("id_idioma", idioma);
             }
 
             public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -433,7 +448,7 @@ namespace DormeVel.Droid
                 ivIcon.SetImageBitmap(bitmap);
                 TextView titulo = (TextView)view.FindViewById(Resource.Id.lblTitle);
                 //Cargamos Lenguajes
-                switch (id_idioma)
+                switch (Arguments?.GetInt("id_idioma", id_idioma) ?? id_idioma)
                 {
                     //Español
                     case 1:
@@ -461,9 +476,14 @@ namespace DormeVel.Droid
         {
             Android.Views.View view;
             readonly int id_idioma;
+            public WelcomeSlide4()
+            {
+            }
             public WelcomeSlide4(int idioma)
             {
                 id_idioma = idioma;
+                Arguments = new Bundle();
+                Arguments.PutInt("id_idioma", idioma);
             }
 
             public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -479,7 +499,7 @@ namespace DormeVel.Droid
                 TextView primeraL = (TextView)view.FindViewById(Resource.Id.lblTitle);
                 TextView segundaL = (TextView)view.FindViewById(Resource.Id.lblDescription);
                 //Cargamos Lenguajes
-                switch (id_idioma)
+                switch (Arguments?.GetInt("id_idioma", id_idioma) ?? id_idioma)
                 {
                     //Español
                     case 1:
@@ -510,9 +530,14 @@ namespace DormeVel.Droid
         {
             Android.Views.View view;
             readonly int id_idioma;
+            public WelcomeSlide5()
+            {
+            }
             public WelcomeSlide5(int idioma)
             {
                 id_idioma = idioma;
+                Arguments = new Bundle();
+                Arguments.PutInt("id_idioma", idioma);
             }
 
             public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -528,7 +553,7 @@ namespace DormeVel.Droid
                 TextView primeraL = (TextView)view.FindViewById(Resource.Id.lblTitle);
                 TextView segundaL = (TextView)view.FindViewById(Resource.Id.lblDescription);
                 //Cargamos Lenguajes
-                switch (id_idioma)
+                switch (Arguments?.GetInt("id_idioma", id_idioma) ?? id_idioma)
                 {
                     //Español
                     case 1:
