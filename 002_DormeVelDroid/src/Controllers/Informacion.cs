@@ -25,11 +25,19 @@ namespace DormeVel.Droid.Controllers
 
         /// <summary>
         /// The language index picks the image set. Values 0 and 1 use the same images, 2 to 4 use
-        /// suffixed variants, and any other value leaves the buttons without images.
+        /// suffixed variants, and any other value leaves the buttons without images. The id is also
+        /// saved in the fragment's arguments.
         /// </summary>
         public Informacion(int idioma)
         {
             idIdioma = idioma;
+            Bundle args = new Bundle();
+            args.PutInt("idIdioma", idioma);
+            Arguments = args;
+        }
+
+        public Informacion()
+        {
         }
 
         public override void OnDestroyView()
@@ -42,6 +50,10 @@ namespace DormeVel.Droid.Controllers
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (Arguments != null)
+            {
+                idIdioma = Arguments.GetInt("idIdioma", idIdioma);
+            }
 
             // The inflated view is kept and reused when the fragment view is created again.
             if (view == null)
