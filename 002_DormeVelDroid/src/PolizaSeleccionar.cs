@@ -592,12 +592,13 @@ namespace DormeVel.Droid
         }
 
         /// <summary>
-        /// data is read with no null check, so a result that comes back without an Intent would
-        /// fail here; requestCode and resultCode are not checked.
+        /// A result that comes back without an Intent, as PolizaLista leaves for colision when it
+        /// is closed, is ignored; requestCode and resultCode are not checked.
         /// </summary>
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
+            if (data == null) return;
             if (accion == "asistenciaVial")
                 plzReturn = data.GetStringExtra("polizaAsistenciaVial");
             else 
