@@ -253,8 +253,7 @@ namespace DormeVel.Droid.Controllers
             alert.SetTitle(Resource.String.app_name);
 
             Geocode geo = new Geocode();
-            // No comma-to-dot replacement here, unlike reportar.
-            string dir = await geo.Direccion(latlng.Latitude.ToString(), latlng.Longitude.ToString());
+            string dir = await geo.Direccion(latlng.Latitude.ToString().Replace(",", "."), latlng.Longitude.ToString().Replace(",", "."));
             if (!string.IsNullOrEmpty(dir))
             {
                 Alert alerta = new Alert();
