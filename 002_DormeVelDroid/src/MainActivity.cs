@@ -931,7 +931,7 @@ namespace DormeVel.Droid
                     // addMarker returning true ends the loop. With the default of 200 metres, an
                     // adjuster reported within that distance triggers the non-cancelable arrival
                     // dialog, whose button slides the panel off-screen.
-                    if (this.mapaEm.addMarker(Double.Parse(ubicacionAjustador.latitud), Double.Parse(ubicacionAjustador.longitud), this.disWidth, this.Ajustador_metros))
+                    if (this.mapaEm.addMarker(Double.Parse(ubicacionAjustador.latitud, System.Globalization.CultureInfo.InvariantCulture), Double.Parse(ubicacionAjustador.longitud, System.Globalization.CultureInfo.InvariantCulture), this.disWidth, this.Ajustador_metros))
                     {
                         this.countBuscarajustador = 1;
                         AndroidX.AppCompat.App.AlertDialog.Builder alert = new AndroidX.AppCompat.App.AlertDialog.Builder(this);
