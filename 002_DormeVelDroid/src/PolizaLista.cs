@@ -211,6 +211,7 @@ namespace DormeVel.Droid
                 {
                     intent = new Intent(ApplicationContext, typeof(ConfiguracionPolizaEditar));
                     intent.PutExtra("object", JsonConvert.SerializeObject(objPoliza));
+                    await progress.Dismiss();
                     StartActivity(intent);
                 }
                 else if (accion == "eliminar")
@@ -249,8 +250,8 @@ namespace DormeVel.Droid
                     {
                         accionEliminarPoliza(objPoliza);
                     });
-                    // The loading dialog is not dismissed on the editar, deteccion or return
-                    // branches.
+                    // The loading dialog is not dismissed on the return branches, which close
+                    // this screen.
                     await progress.Dismiss();
                     dlg.Show();
                 }
@@ -279,6 +280,7 @@ namespace DormeVel.Droid
                     Android.Content.Intent intent = new Android.Content.Intent(this, typeof(EnckontrackDeteccionDetalles));
                     intent.PutExtra("enckontrackGeo", JsonConvert.SerializeObject(objGeo));
                     intent.PutExtra("objectPoliza", JsonConvert.SerializeObject(objPoliza));
+                    await progress.Dismiss();
                     StartActivity(intent);
                 }
                 else if (accion == "geo")
