@@ -334,7 +334,15 @@ namespace DormeVel.Droid
                 new Alert().Aviso(ConfApp.MSJ_GENERICO(ResX.RecursosApp.MensajeNoLugar), this).Show();
                 return;
             }
-            Android.Locations.Location location = locMgr.GetLastKnownLocation(LocationManager.NetworkProvider);
+            Android.Locations.Location location;
+            try
+            {
+                location = locMgr.GetLastKnownLocation(LocationManager.NetworkProvider);
+            }
+            catch (Java.Lang.SecurityException)
+            {
+                return;
+            }
 
             if (location == null)
             {
