@@ -440,7 +440,7 @@ namespace DormeVel.Droid
         /// </summary>
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item.ItemId == 16908332) 
+            if (item.ItemId == Android.Resource.Id.Home) 
             {
                 this.finish(new Siniestro(), new Rest.Modelo.Asistencia.RespuestaAVQ());
                 System.GC.Collect();

@@ -87,9 +87,8 @@ public class Enckontrack : AndroidX.AppCompat.App.AppCompatActivity
         }
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            // 16908332 is Android's android.R.id.home, the toolbar up arrow. It finishes with
-            // Result.Ok the same way the back button does.
-            if (item.ItemId == 16908332)
+            // The toolbar up arrow finishes with Result.Ok the same way the back button does.
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 Intent it = new Intent();
                 SetResult(Result.Ok, it);

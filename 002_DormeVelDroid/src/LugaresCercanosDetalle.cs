@@ -188,7 +188,7 @@ namespace DormeVel.Droid
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 this.Finish();
                 return true;

@@ -86,8 +86,7 @@ namespace DormeVel.Droid
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            // 16908332 is the numeric value of Android.Resource.Id.Home, the toolbar's up arrow.
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 this.Finish();
                 return true;

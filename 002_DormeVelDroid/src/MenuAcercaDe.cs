@@ -74,8 +74,8 @@ namespace DormeVel.Droid
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            // 16908332 is android.R.id.home, the toolbar up arrow, which just closes the screen.
-            if (item.ItemId == 16908332)
+            // The toolbar up arrow just closes the screen.
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 Finish();
                 return true;
