@@ -76,8 +76,8 @@ namespace DormeVel.Droid
             mainP = FindViewById<LinearLayout>(Resource.Id.mainP);
 
             var toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
-            toolbar.SetTitleTextColor((int)Color.ParseColor("#910580"));
-            toolbar.SetSubtitleTextColor((int)Color.ParseColor("#910580"));
+            toolbar.SetTitleTextColor(Color.ParseColor("#910580"));
+            toolbar.SetSubtitleTextColor(Color.ParseColor("#910580"));
             toolbar.SetBackgroundColor(Color.White);
             toolbar.Title = titulo;
 
