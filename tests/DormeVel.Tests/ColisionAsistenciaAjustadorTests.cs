@@ -131,11 +131,8 @@ namespace DormeVel.Tests
                 sinPoliza.Run("tap BtnSeleccionPoliza");
                 Assert.Contains(ConfApp.VALIDACION_POLIZA, sinPoliza.Run("screen"));
             }
-            using (var cinco = new DispositivoNuevo())
+            using (var cinco = ConsultaPagosOficinasTests.Con("1234567/1/12345", "7654321/1/54321", "7654322/1/54321", "2468013/2/46801", "2468013/3/46802"))
             {
-                cinco.Principal();
-                foreach (string[] p in new[] { "1234567/1/12345", "7654321/1/54321", "7654322/1/54321", "2468013/2/46801", "2468013/3/46802" }.Select(p => p.Split('/')))
-                    cinco.RegistrarPoliza(p[0], p[1], p[2]);
                 cinco.Run("tap btnLayaoutGridLayout2");
                 cinco.Run("tap BtnSeleccionPoliza");
                 cinco.Run("tap btnPlzMas");

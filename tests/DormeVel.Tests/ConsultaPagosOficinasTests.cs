@@ -28,7 +28,7 @@ namespace DormeVel.Tests
         }
 
         /// <summary>The main screen with these policies ("numero/inciso/digitos") registered.</summary>
-        static DispositivoNuevo Con(params string[] polizas)
+        internal static DispositivoNuevo Con(params string[] polizas)
         {
             var d = new DispositivoNuevo();
             d.Principal();
