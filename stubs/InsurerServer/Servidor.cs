@@ -444,6 +444,7 @@ namespace InsurerServer
             {
                 ["deducible"] = new JsonObject { ["poliza"] = S(p, "poliza"), ["inciso"] = S(p, "inciso"), ["reporte"] = S(s, "reporte"), ["siniestro"] = siniestro, ["vehiculo"] = S(p, "marca") + " " + S(p, "descripcionAuto"), ["serie"] = S(p, "serie"), ["importe"] = S(d, "importe") },
                 ["valuacion"] = new JsonObject { ["claveProveedor"] = S(d, "claveProveedor"), ["proveedor"] = S(d, "proveedor"), ["cobertura"] = d["coberturas"].DeepClone() },
+                ["tipoPago"] = new JsonObject { ["pago"] = msi == null ? new JsonArray("CONTADO") : new JsonArray("CONTADO", "MSI") },
                 ["conMSI"] = msi != null,
                 ["msi"] = msi
             });

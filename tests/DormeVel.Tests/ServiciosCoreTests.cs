@@ -180,7 +180,7 @@ namespace DormeVel.Tests
             var siniestro = (await pago.ListaDeducible("0001234567", "0001")).Single();
             string numero = "04" + siniestro.ejercicio + siniestro.numero;
             var consulta = await pago.ConsultaDeducible(numero);
-            Assert.Equal(("3500.00", 2), (consulta.deducible.importe, consulta.valuacion.cobertura.Count));
+            Assert.Equal(("3500.00", 2, "CONTADO"), (consulta.deducible.importe, consulta.valuacion.cobertura.Count, consulta.tipoPago.pago[0]));
             var recibo = await pago.DeduciblePago(new ReciboDeducibleRestRequest
             {
                 poliza = "0001234567", inciso = "0001", siniestro = numero, tipoPago = "CONTADO", titular = "Ana Ruiz", tipoTarjeta = "AMEX",

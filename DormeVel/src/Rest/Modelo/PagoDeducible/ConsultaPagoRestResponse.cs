@@ -30,7 +30,7 @@ namespace DormeVel.Rest.Modelo.PagoDeducible
         public ValuacionDetalle valuacion { get; set; }
 
         [JsonProperty("tipoPago")]
-        public ReciboDeducibleDetalle tipoPago { get; set; }
+        public PagoDetalle tipoPago { get; set; }
 
         /// <summary>
         /// Tells whether interest-free months are offered; msi holds the month options.
