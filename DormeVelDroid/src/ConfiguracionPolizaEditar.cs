@@ -208,14 +208,14 @@ namespace DormeVel.Droid
             a.Show();
         }
 
-        private void accionEliminarPoliza() {
+        private async void accionEliminarPoliza() {
             try
             {
                 PolizaConf polizaConf = new PolizaConf(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
                 // The device's Android ID is sent along with number and inciso to identify this
                 // installation during deletion.
                 string android_id = Android.Provider.Settings.Secure.GetString(this.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
-                polizaConf.eliminarPoliza(poliza.Numero,poliza.Inciso, android_id);
+                await polizaConf.eliminarPoliza(poliza.Numero,poliza.Inciso, android_id);
                 // On success the screen stays open showing the message; the activity is not
                 // finished.
                 new Alert().Informacion(RecursosApp.MensajePolizaEliminada, this).Show();

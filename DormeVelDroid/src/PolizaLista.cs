@@ -494,7 +494,7 @@ namespace DormeVel.Droid
         /// <summary>
         /// The Android ID is passed as the user identifier for the deletion.
         /// </summary>
-        private void accionEliminarPoliza(DormeVel.Modelo.Configuracion.Poliza plz)
+        private async void accionEliminarPoliza(DormeVel.Modelo.Configuracion.Poliza plz)
         {
             try
             {
@@ -503,7 +503,7 @@ namespace DormeVel.Droid
                 string use_id = Android.Provider.Settings.Secure.GetString(this.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
 
                 // The list is not refreshed here; it is rebuilt only when OnRestart runs.
-                polizaConf.eliminarPoliza(plz.Numero, plz.Inciso, use_id);
+                await polizaConf.eliminarPoliza(plz.Numero, plz.Inciso, use_id);
 
                 new Alert().Informacion(DormeVel.ResX.RecursosApp.MensajePolizaEliminada, this).Show();
             }

@@ -457,7 +457,7 @@ namespace DormeVel.Droid
 
             return idiomaX;
         }
-        private void accionEliminarPoliza(Poliza plz)
+        private async void accionEliminarPoliza(Poliza plz)
         {
             try
             {
@@ -466,7 +466,7 @@ namespace DormeVel.Droid
                 // The device ID goes with the number and inciso, so the delete is tied to this
                 // device.
                 String androidID = Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId);
-                polizaConf.eliminarPoliza(plz.Numero, plz.Inciso, androidID);
+                await polizaConf.eliminarPoliza(plz.Numero, plz.Inciso, androidID);
 
                 Alert alert = new Alert();
                 alert.Informacion(RecursosApp.MensajePolizaEliminada, this).Show();

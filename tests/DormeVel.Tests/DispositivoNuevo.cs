@@ -36,13 +36,13 @@ namespace DormeVel.Tests
         /// <summary>The phone's Android id, the uuid the app sends with its own requests.</summary>
         public string Uuid => Android.Provider.Settings.Secure.GetString(null, Android.Provider.Settings.Secure.AndroidId);
 
-        /// <summary>Registers the policy on the insurer and in the app's data, through the core's own service.</summary>
-        public void RegistrarPoliza(string numero, string inciso, string digitos, string alias = "Auto", string nombre = "Ana", string aPaterno = "Ruiz", string aMaterno = "Paz")
+        /// <summary>Registers the policy on the insurer (for this phone, unless another uuid is given) and in the app's data, through the core's own service.</summary>
+        public void RegistrarPoliza(string numero, string inciso, string digitos, string alias = "Auto", string nombre = "Ana", string aPaterno = "Ruiz", string aMaterno = "Paz", string uuid = null)
         {
             var poliza = new Poliza
             {
                 Numero = numero, Inciso = inciso, Alias = alias, NoSerie = digitos, Nombre = nombre, APaterno = aPaterno, AMaterno = aMaterno,
-                Token = "t", Uuid = Uuid, TipoDispositivo = TipoDispositivoEnum.ANDROID
+                Token = "t", Uuid = uuid ?? Uuid, TipoDispositivo = TipoDispositivoEnum.ANDROID
             };
             Task.Run(() => new PolizaConf(Ruta).agregarPoliza(poliza)).GetAwaiter().GetResult();
         }

@@ -126,6 +126,23 @@ namespace DormeVel.Tests
         }
 
         [Fact]
+        public void EliminarUnaPolizaQueElServidorNoTieneParaEsteTelefonoLoAvisaYLaConserva()
+        {
+            using var d = new DispositivoNuevo();
+            d.Principal();
+            d.RegistrarPoliza("1234567", "1", "12345", "Jetta", uuid: "otro");
+            d.Run("menu actionConfiguracion");
+            d.Run("tap configBtnPop");
+            d.Run("tap imgbtnRed");
+            d.Run("menu opcionEliminar");
+            d.Run("dialog positive");
+
+            Assert.Contains(Dialogo(R.Aviso, "La póliza no está registrada en este dispositivo."), d.Run("screen"));
+            Assert.Single(new PolizaConf(d.Ruta).obtenerPolizas());
+            Assert.Empty(d.Telefono.Crashes);
+        }
+
+        [Fact]
         public void EditarPolizaPideAliasNombreYApellidos()
         {
             using var d = EnPolizas();

@@ -98,8 +98,7 @@ namespace DormeVel.Tests
             var conf = new PolizaConf(datos.Ruta);
             await conf.agregarPoliza(NuevaPoliza("2468013", "2", "46801"));
 
-            conf.eliminarPoliza("0002468013", "0002", uuid);
-            for (int i = 0; i < 50 && conf.obtenerPolizas().Count > 0; i++) await Task.Delay(100);
+            await conf.eliminarPoliza("0002468013", "0002", uuid);
             Assert.Empty(conf.obtenerPolizas());
         }
 

@@ -14,7 +14,7 @@ namespace DormeVel.Servicios.Configuracion
         Task agregarPoliza(Poliza poliza);
         void editarPoliza(string poliza, string inciso,
              string alias, string nombre, string aPaterno, string aMaterno);
-        void eliminarPoliza(string poliza, string inciso, string uuid);
+        Task eliminarPoliza(string poliza, string inciso, string uuid);
         List<Poliza> obtenerPolizas();
         /// <summary>
         /// Writes an existing policy as it is; RespaldarBD uses it to copy policies into a new

@@ -107,10 +107,10 @@ namespace DormeVel.Servicios.Configuracion
 		}
 
 		/// <summary>
-		/// async void: exceptions thrown after the first await cannot be caught by the caller and
-		/// the caller cannot wait for completion.
+		/// Errors from the request, such as a code "0" reply, reach the caller through the returned
+		/// task.
 		/// </summary>
-		public async void eliminarPoliza(string poliza, string inciso, string uuid)
+		public async Task eliminarPoliza(string poliza, string inciso, string uuid)
 		{
 			try 
 			{
