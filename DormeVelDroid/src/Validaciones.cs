@@ -109,12 +109,18 @@ namespace DormeVel.Droid
         }
 
         /// <summary>
-        /// async void: the caller cannot await or observe failures of the insert.
+        /// async void: the caller cannot await the insert, and a failed insert is dropped here.
         /// </summary>
         public async void validacionesSinAccion()
         {
             IAplicacionConf appConf = new AplicacionConf(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
-            await appConf.insertarAceptacionTerminosCondiciones();
+            try
+            {
+                await appConf.insertarAceptacionTerminosCondiciones();
+            }
+            catch (System.Exception)
+            {
+            }
         }
 
         /// <summary>

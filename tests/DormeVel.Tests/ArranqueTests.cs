@@ -65,6 +65,21 @@ namespace DormeVel.Tests
                 Assert.StartsWith("MainActivity", otraVez.Run("screen"));
             }
             Assert.Equal("0009999999", new ConfiguracionDB(d.Ruta).obtener_polizas().Single().Poliza);
+
+            // And with the device and phone registered while the server can't be reached.
+            if (new ConfiguracionDB(d.Ruta).obtenerDispositivo() == null) new ConfiguracionDB(d.Ruta).agregar_dispositivo(new DormeVel.DB.Entities.RegistroDispositivo("u", "t", 1));
+            new TelefonoConf(d.Ruta).respladarTelefono("987000555");
+            string servidor = System.Environment.GetEnvironmentVariable("DORMEVEL_REST_URL");
+            System.Environment.SetEnvironmentVariable("DORMEVEL_REST_URL", "http://127.0.0.1:9/");
+            try
+            {
+                using var sinServidor = new Device.Phone(d.Ruta);
+                sinServidor.Launch();
+                sinServidor.Run("wait 500");
+                Assert.StartsWith("MainActivity", sinServidor.Run("screen"));
+                Assert.Empty(sinServidor.Crashes);
+            }
+            finally { System.Environment.SetEnvironmentVariable("DORMEVEL_REST_URL", servidor); }
         }
 
         [Fact]
