@@ -206,8 +206,8 @@ namespace DormeVel.Droid
         }
 
         /// <summary>
-        /// Coming back to this screen restarts it with the same Intent, so it rebuilds from the
-        /// original "object" JSON. That JSON may not show later edits or deletions.
+        /// Coming back to this screen restarts it with the same Intent, its "object" JSON read again
+        /// from storage, so the list shows later edits and deletions.
         /// </summary>
         protected async override void OnRestart()
         {
@@ -217,6 +217,7 @@ namespace DormeVel.Droid
             var intent = this.Intent;
             // NoAnimation hides the restart from the user.
             intent.AddFlags(ActivityFlags.NoAnimation);
+            intent.PutExtra("object", JsonConvert.SerializeObject(new TelefonoFamiliarConf(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal)).obtener_telefonos_familiares()));
             Finish();
             StartActivity(intent);
             await progress.Dismiss();

@@ -58,6 +58,8 @@ namespace DormeVel.Tests
             d.Run("type TxtDigitos 933333333");
             d.Run("tap btnAgregarTelefono");
             Assert.Contains(RecursosApp.MensajeTelefonoActualizado, d.Run("screen"));
+            d.Run("dialog positive");
+            Assert.Contains("lvConfTelefonosFamiliaresLista ListView [0 \"933333333\"]", d.Run("screen"));
 
             Lista(d, "eliminar");
             Assert.Contains("lvConfTelefonosFamiliaresLista ListView [0 \"933333333\"]", d.Run("screen"));
