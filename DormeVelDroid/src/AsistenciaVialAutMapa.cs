@@ -429,8 +429,7 @@ namespace DormeVel.Droid
                         {
                             try
                             {
-                                // The typed text is appended without URL encoding.
-                                autoCompleteOptions = await fnDownloadString(strAutoCompleteGoogleApi + asistenciaBuscarDireccion.Text + "&key=" + strGoogleApiKey + "&sensor=false&components=country:PE");
+                                autoCompleteOptions = await fnDownloadString(strAutoCompleteGoogleApi + System.Uri.EscapeDataString(asistenciaBuscarDireccion.Text) + "&key=" + strGoogleApiKey + "&sensor=false&components=country:PE");
                                 // "Exception" is the sentinel fnDownloadString returns on any
                                 // download failure.
                                 if (autoCompleteOptions == "Exception")

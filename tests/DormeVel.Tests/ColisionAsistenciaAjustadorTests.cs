@@ -251,6 +251,8 @@ namespace DormeVel.Tests
             d.Run("tap btnLayaoutGridLayout4");
             Seleccionar(d, "btnSeleccionPoliza");
             d.Run("pick asistenciasSpinner 1");
+            d.Run("type PADireccion Cu #");
+            Assert.Contains("no suggestion 1", d.Run("pick PADireccion 1"));
             d.Run("type PADireccion San Is");
             d.Run("pick PADireccion 0");
             string mapa = d.Run("screen");
