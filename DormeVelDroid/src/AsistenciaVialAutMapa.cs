@@ -552,11 +552,11 @@ namespace DormeVel.Droid
         /// </summary>
         void ajustarDistancia() {
 
-            // CurrentFocus can be null when no view has focus.
+            // CurrentFocus is null when no view has focus; then there is no keyboard to hide.
             View view = this.CurrentFocus;
             InputMethodManager inputMethodManager = (InputMethodManager)this.GetSystemService(Context.InputMethodService);
             
-            inputMethodManager.HideSoftInputFromWindow(view.WindowToken, 0);
+            if (view != null) inputMethodManager.HideSoftInputFromWindow(view.WindowToken, 0);
             googleMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(latlngGrua, marker_zooom));
             LatLngBounds.Builder builder = new LatLngBounds.Builder();
             builder.Include(latlngGrua);
@@ -639,14 +639,14 @@ namespace DormeVel.Droid
 
         /// <summary>
         /// Always returns Result.Ok; callers tell a real report from a cancel by the claim
-        /// contents. The vehicle location is included either way.
+        /// contents. The vehicle location is included either way, as null before the map has loaded.
         /// </summary>
         public void finish(DormeVel.Rest.Modelo.Poliza.Siniestro siniestro, DormeVel.Rest.Modelo.Asistencia.RespuestaAVQ response) {
             Intent returnIntent = new Intent();
             returnIntent.PutExtra("siniestroAVQ", Newtonsoft.Json.JsonConvert.SerializeObject(siniestro));
             returnIntent.PutExtra("respuestaAVQ", Newtonsoft.Json.JsonConvert.SerializeObject(response));
-            returnIntent.PutExtra("latitudSend", latlngMiUbicacion.Latitude.ToString());
-            returnIntent.PutExtra("longitudSend", latlngMiUbicacion.Longitude.ToString());
+            returnIntent.PutExtra("latitudSend", latlngMiUbicacion?.Latitude.ToString());
+            returnIntent.PutExtra("longitudSend", latlngMiUbicacion?.Longitude.ToString());
             SetResult(Result.Ok, returnIntent);
             GC.Collect();
             Finish();
