@@ -345,11 +345,11 @@ namespace DormeVel.Droid
                 }
                 else if (indx == 2)
                 {
-                    tipogas = TipoGasolina.GAS_OTRO;
+                    tipogas = TipoGasolina.GASOLINA_95;
                 }
                 else if (indx == 3)
                 {
-                    tipogas = TipoGasolina.GAS_95;
+                    tipogas = TipoGasolina.GASOLINA_97;
                 }
                 else if (indx == 4)
                 {

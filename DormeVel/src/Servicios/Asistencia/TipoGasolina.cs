@@ -12,7 +12,7 @@ namespace DormeVel.Servicios.Asistencia
         GASOLINA_95,
         GASOLINA_97,
         DIESEL,
-        // The fuel screen's names for its buttons, in the order it labels them: 84, 90, 95, 97.
-        Magna = GASOLINA_84, Premium = GASOLINA_90, GAS_OTRO = GASOLINA_95, GAS_95 = GASOLINA_97
+        // The fuel screen's names for its first two buttons, labelled 84 and 90.
+        Magna = GASOLINA_84, Premium = GASOLINA_90
     }
 }
