@@ -379,6 +379,9 @@ namespace InsurerServer
 
         JsonObject Msi(JsonObject p) => p["conMSI"]?.GetValue<bool>() == true ? new JsonObject { ["meses"] = datos["mesesSinIntereses"].DeepClone() } : null;
 
+        /// <summary>The payment methods a policy or deductible payment offers: cash, and interest-free months when there are any.</summary>
+        static JsonObject TiposDePago(JsonObject msi) => new JsonObject { ["pago"] = msi == null ? new JsonArray("CONTADO") : new JsonArray("CONTADO", "MSI") };
+
         public IResult ConsultaPago(string poliza, string inciso)
         {
             var p = Poliza(poliza, inciso);
@@ -390,7 +393,7 @@ namespace InsurerServer
                 ["poliza"] = new JsonObject { ["numero"] = poliza, ["vehiculo"] = S(p, "marca") + " " + S(p, "descripcionAuto"), ["modelo"] = S(p, "anio"), ["serie"] = S(p, "serie"), ["asegurado"] = S(p, "nombreAsegurado") },
                 ["recibo"] = r == null ? null : new JsonObject { ["numero"] = S(r, "numero"), ["endoso"] = S(r, "endoso"), ["fecha"] = S(r, "fechaVencimiento"), ["importe"] = S(r, "importe") },
                 ["msjRecibos"] = r == null ? "La póliza no tiene recibos pendientes de pago." : null,
-                ["tipoPago"] = new JsonObject { ["pago"] = msi == null ? new JsonArray("CONTADO") : new JsonArray("CONTADO", "MSI") },
+                ["tipoPago"] = TiposDePago(msi),
                 ["conMSI"] = msi != null,
                 ["msi"] = msi
             });
@@ -444,7 +447,7 @@ namespace InsurerServer
             {
                 ["deducible"] = new JsonObject { ["poliza"] = S(p, "poliza"), ["inciso"] = S(p, "inciso"), ["reporte"] = S(s, "reporte"), ["siniestro"] = siniestro, ["vehiculo"] = S(p, "marca") + " " + S(p, "descripcionAuto"), ["serie"] = S(p, "serie"), ["importe"] = S(d, "importe") },
                 ["valuacion"] = new JsonObject { ["claveProveedor"] = S(d, "claveProveedor"), ["proveedor"] = S(d, "proveedor"), ["cobertura"] = d["coberturas"].DeepClone() },
-                ["tipoPago"] = new JsonObject { ["pago"] = msi == null ? new JsonArray("CONTADO") : new JsonArray("CONTADO", "MSI") },
+                ["tipoPago"] = TiposDePago(msi),
                 ["conMSI"] = msi != null,
                 ["msi"] = msi
             });
