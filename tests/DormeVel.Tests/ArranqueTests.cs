@@ -67,7 +67,9 @@ namespace DormeVel.Tests
             Assert.Equal("0009999999", new ConfiguracionDB(d.Ruta).obtener_polizas().Single().Poliza);
 
             // And with the device and phone registered while the server can't be reached.
-            if (new ConfiguracionDB(d.Ruta).obtenerDispositivo() == null) new ConfiguracionDB(d.Ruta).agregar_dispositivo(new DormeVel.DB.Entities.RegistroDispositivo("u", "t", 1));
+            var configuracion = new ConfiguracionDB(d.Ruta);
+            configuracion.eliminar_dispositivo();
+            configuracion.agregar_dispositivo(new DormeVel.DB.Entities.RegistroDispositivo("u", "t", 1));
             new TelefonoConf(d.Ruta).respladarTelefono("987000555");
             string servidor = System.Environment.GetEnvironmentVariable("DORMEVEL_REST_URL");
             System.Environment.SetEnvironmentVariable("DORMEVEL_REST_URL", "http://127.0.0.1:9/");
